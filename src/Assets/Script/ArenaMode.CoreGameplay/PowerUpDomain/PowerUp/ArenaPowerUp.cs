@@ -1,0 +1,4 @@
+namespace ArenaMode.CoreGameplay
+{
+    public delegate void OnPowerUpCountChanged(int count);
+}

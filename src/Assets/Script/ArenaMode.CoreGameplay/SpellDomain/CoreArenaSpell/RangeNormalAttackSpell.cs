@@ -1,0 +1,7 @@
+namespace ArenaMode.CoreGameplay
+{
+    public enum RangeAttackSpellState
+    {
+        Reload = 201,
+    }
+}

@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface IBuffCreator
+    {
+        IArenaBuff CreateBuff(string buffController);
+    }
+}

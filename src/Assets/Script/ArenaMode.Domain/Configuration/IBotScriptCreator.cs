@@ -1,0 +1,9 @@
+using ArenaMode.CoreGameplay;
+
+namespace ArenaMode
+{
+    public interface IBotScriptCreator
+    {
+        BaseBotScript CreateBotScript(string controller);
+    }
+}

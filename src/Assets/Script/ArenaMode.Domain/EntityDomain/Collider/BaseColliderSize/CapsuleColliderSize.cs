@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface ICapsuleColliderSize : ISphereColliderSize
+    {
+        float Height { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface IColliderSize
+    {
+        ColliderType GetColliderType();
+    }
+}

@@ -1,0 +1,8 @@
+namespace ArenaMode
+{
+    public interface IPowerUpEntityData : IArenaEntityData
+    {
+        string ID { get; }
+        string PowerUpBuffID { get; }
+    }
+}

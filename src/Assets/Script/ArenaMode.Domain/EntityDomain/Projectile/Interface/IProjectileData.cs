@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface IProjectileData : IArenaEntityData
+    {
+        string ID { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface IHealCalculator
+    {
+        float CalculateHeal(float heal, IArenaAttackableEntity attackableEntity);
+    }
+}

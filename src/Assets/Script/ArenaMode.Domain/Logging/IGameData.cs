@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface IGameData
+    { 
+        int GameId { get; }
+    }
+}

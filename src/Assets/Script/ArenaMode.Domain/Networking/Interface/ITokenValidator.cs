@@ -1,0 +1,11 @@
+using Cysharp.Threading.Tasks;
+using GameFrameworkQuickBuilder;
+using System.Threading.Tasks;
+
+namespace ArenaMode
+{
+  public interface ITokenValidator
+  {
+    Task<AuthenticatorExecuteResult> ValidateToken(string token);
+  }
+}

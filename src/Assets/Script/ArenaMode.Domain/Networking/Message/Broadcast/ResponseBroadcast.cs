@@ -1,0 +1,9 @@
+using FishNet.Broadcast;
+
+namespace ArenaMode
+{
+  public struct ResponseBroadcast : IBroadcast
+  {
+    public bool Passed;
+  }
+}

@@ -1,0 +1,9 @@
+using FishNet.Broadcast;
+
+namespace ArenaMode
+{
+  public struct TokenBroadcast : IBroadcast
+  {
+    public string token;
+  }
+}

@@ -1,0 +1,8 @@
+namespace ArenaMode
+{
+    public enum NetworkEventID
+    {
+        NetworkPlayerDisconnect,
+        UserActionInput,
+    }
+}

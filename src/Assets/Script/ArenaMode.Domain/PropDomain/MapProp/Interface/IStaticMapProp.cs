@@ -1,0 +1,8 @@
+namespace ArenaMode
+{
+    public interface IStaticMapProp
+    {
+        bool Walkable { get; }
+        bool PreventBulletGoThrough { get; }
+    }
+}

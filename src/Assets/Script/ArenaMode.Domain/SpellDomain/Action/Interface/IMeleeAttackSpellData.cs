@@ -1,0 +1,10 @@
+namespace ArenaMode
+{
+    public interface IMeleeAttackSpellData
+    {
+        int AoeRadius { get; }
+        int AoeAngle { get; }
+        string[] AdditionalCastAnimations { get; }
+        string HitVfxId { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface ISpellIndicatorCreator
+    {
+        ISpellIndicator CreateSpellIndicator(string controller);
+    }
+}

@@ -1,0 +1,12 @@
+using FishNet.Serializing;
+using UnityEngine;
+
+namespace ArenaMode.SolePvpGameplay
+{
+    public enum ArenaActionPhase
+    {
+        ActionPhaseData,
+        StartGameData,
+        EndGameData,
+    }
+}

@@ -1,0 +1,8 @@
+namespace ArenaMode.SolePvpGameplay
+{
+    public struct CharacterEquipmentRenderData
+    {
+        public string equipmentId;
+        public int rarity;
+    }
+}

@@ -1,0 +1,10 @@
+namespace ArenaMode.SolePvpGameplay
+{
+    public enum PvpGameplayEventID
+    {
+        OpenWindow,
+        CloseWindow,
+        UIPetoAliveCountUpdate,
+        UIShowKillLog,
+    }
+}

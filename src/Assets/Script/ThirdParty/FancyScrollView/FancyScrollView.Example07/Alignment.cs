@@ -1,0 +1,9 @@
+namespace FancyScrollView.Example07
+{
+    enum Alignment
+    {
+        Upper,
+        Middle,
+        Lower
+    }
+}

@@ -1,0 +1,9 @@
+namespace FancyScrollView.Example08
+{
+    enum Alignment
+    {
+        Upper,
+        Middle,
+        Lower
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+
+
+namespace ArenaMode
+{
+    public class AddressableSpriteLoader
+    {
+        private const string SPRITE_REFERENCE_CONFIG_PATH = "Scriptable/Addressables/Addressable_SpritesConfig";
+
+        private AddressableAssetReferenceConfig spriteReference;
+        private Dictionary<string, Sprite> cached = new Dictionary<string, Sprite>();
+        private List<AssetReference> beingLoadReferences = new List<AssetReference>();
+
+        
+        public AddressableSpriteLoader()
+        {
+            this.beingLoadReferences = new List<AssetReference>();
+            this.cached = new Dictionary<string, Sprite>();
+            spriteReference = Resources.Load<AddressableAssetReferenceConfig>(SPRITE_REFERENCE_CONFIG_PATH);
+        }
+
+
+        public async Task<Sprite> LoadSpriteAsync(string path)
+        {
+            try
+            {
+                return await LoadSprite(path, spriteReference.GetReference(path));
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+                return null;
+            }
+        }
+
+        private async Task<Sprite> LoadSprite(string path, AssetReference referenceConfig)
+        {
+            if (cached.ContainsKey(path))
+                return cached[path];
+
+            if (referenceConfig == null)
+            {
+                Debug.LogError($"There is no reference for <{path}>");
+                return null;
+            }
+
+            if(referenceConfig.Asset != null)
+                return referenceConfig.Asset as Sprite;
+            
+            if (beingLoadReferences.Contains(referenceConfig))
+            {
+                await UniTask.WaitUntil(() => referenceConfig.IsDone);
+                return referenceConfig.Asset as Sprite;
+            }
+                
+            beingLoadReferences.Add(referenceConfig);
+            var result = await referenceConfig.LoadAssetAsync<Sprite>();
+            cached.Add(path, result);
+            return result;
+        }
+    }
+}

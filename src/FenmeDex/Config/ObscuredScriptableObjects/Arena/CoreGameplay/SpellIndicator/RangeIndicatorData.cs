@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+using ArenaTargetFilter = ArenaMode.CoreGameplay.ArenaTargetFilter;
+
+namespace ArenaMode.CoreGameplay
+{
+    [CreateAssetMenu(fileName = "RangeIndicatorData", menuName = "Arena/CoreGameplay/Config/Spell Indicator/RangeIndicatorData", order = 0)]
+    public class RangeIndicatorData: BaseSpellIndicatorData
+    {
+        [SerializeField] private float range;
+
+        public float Range => range;
+    }
+}

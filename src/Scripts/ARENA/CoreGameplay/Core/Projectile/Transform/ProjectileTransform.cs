@@ -1,0 +1,41 @@
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+
+namespace ArenaMode.CoreGameplay
+{
+    public class ProjectileTransform : AEntityTransform
+    {
+        public override Vector3 Position => transform.position;
+        public override Quaternion Rotation => transform.rotation;
+        public override Vector3 FaceDirection => transform.forward;
+
+        public override void AIWarpPosition(Vector3 position) {}
+
+        public override Transform GetTransform()
+        {
+            return transform;
+        }
+
+        public override void MoveDirection(Vector3 direction, float speed)
+        {
+            transform.position += direction.normalized * speed * Time.deltaTime;
+        }
+
+        public override void MoveToPosition(Vector3 destination, float speed) { }
+
+        public override void RotateTo(Quaternion rotation, float speed)
+        {
+            transform.rotation = Quaternion.Lerp(transform.rotation, rotation, speed * Time.deltaTime);
+        }
+
+        public override void SetPosition(Vector3 position)
+        {
+            transform.position = position;
+        }
+
+        public override void SetRotation(Quaternion rotation)
+        {
+            transform.rotation = rotation;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ArenaMode.CoreGameplay
+{
+    public class BaseArenaSpellSyncData
+    {
+        public string spellId;
+        public ArenaCharacter spellOwner;
+    }
+}

@@ -1,0 +1,28 @@
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using UnityEngine;
+
+namespace ArenaMode.CoreGameplay
+{
+    [TaskCategory("Arena")]
+    public class ArenaSetRandomVector3 : Action
+    {
+        public SharedVector3 minValue;
+        public SharedVector3 maxValue;
+        public SharedBool useIntValue;
+        public SharedVector3 storeValue;
+        
+        public override TaskStatus OnUpdate()
+        {
+            var x = Mathf.CeilToInt(Random.Range(minValue.Value.x, maxValue.Value.x));
+            var y = Mathf.CeilToInt(Random.Range(minValue.Value.y, maxValue.Value.y));
+            var z = Mathf.CeilToInt(Random.Range(minValue.Value.z, maxValue.Value.z));
+            var randomPosition = new Vector3(x, y, z);
+
+            var resultPosition = BotMapHelper.Instance.GetWalkablePosition(randomPosition);
+            storeValue.SetValue(resultPosition ?? randomPosition);
+            
+            return base.OnUpdate();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ArenaMode.CoreGameplay
+{
+    public class FoxBotScript : BaseBotScript
+    {
+    }
+}

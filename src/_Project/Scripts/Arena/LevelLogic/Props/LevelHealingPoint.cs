@@ -1,0 +1,11 @@
+using FishNet.Connection;
+using FishNet.Object;
+using UnityEngine;
+
+namespace ArenaMode.CoreGameplay
+{
+    public class LevelHealingPointPropSyncData : BaseDynamicPropSyncData
+    {
+        public bool isHealingReady;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ArenaMode
+{
+    public class LevelBoundary : HardProp
+    {
+    }
+}
