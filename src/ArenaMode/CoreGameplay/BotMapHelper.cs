@@ -70,7 +70,7 @@ namespace ArenaMode.CoreGameplay {
             }
 
             var mask = (1 << LayerMask.NameToLayer("HardBlock")) | (1 << LayerMask.NameToLayer("SoftBlock"));
-            if (Physics.Raycast(origin: new Vector3(position.x, 10f, position.z), Vector3.down, maxDistance: 11f, layerMask: mask)) {
+            if (!Physics.Raycast(origin: new Vector3(position.x, 10f, position.z), Vector3.down, maxDistance: 11f, layerMask: mask)) {
                 availablePosition.Add(position);
                 return;
             }

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ArenaMode.CoreGameplay;
-using ArenaMode.CoreGameplay.MapEngine2;
-using ArenaMode.Helper.Math;
+using Helper.Math;
 using FishNet.Connection;
 using FishNet.Object;
 using UnityEngine;

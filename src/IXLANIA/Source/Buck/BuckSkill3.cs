@@ -1,6 +1,5 @@
 using System.Collections.Generic;
-using ArenaMode.CoreGameplay.MapEngine2;
-using ArenaMode.Helper.Math;
+using Helper.Math;
 using FishNet.Object;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using ArenaMode.CoreGameplay.MapEngine2;
-using ArenaMode.Helper.Math;
+using Helper.Math;
 using UnityEngine;
 
 namespace ArenaMode.CoreGameplay

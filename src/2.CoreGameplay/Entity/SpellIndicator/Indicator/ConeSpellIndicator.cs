@@ -1,4 +1,4 @@
-using ArenaMode.CoreGameplay.Helper.Math;
+using Helper.Math;
 using UnityEngine;
 
 namespace ArenaMode.CoreGameplay

@@ -3,7 +3,6 @@ using Cysharp.Threading.Tasks;
 using FishNet.Connection;
 using FishNet.Managing;
 using FishNet.Object;
-using GameCore;
 using Pathfinding;
 using UnityEngine;
 

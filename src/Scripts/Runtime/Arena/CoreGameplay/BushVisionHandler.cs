@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using FishNet.Connection;
 using FishNet.Object;
-using FishNet.Object.Delegating;
 using FishNet.Serializing;
 using FishNet.Transporting;
 using UnityEngine;

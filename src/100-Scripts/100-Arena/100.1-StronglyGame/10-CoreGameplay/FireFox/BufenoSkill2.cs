@@ -51,7 +51,7 @@ namespace ArenaMode.CoreGameplay
             var buffData = AContentProvider.Instance.GetBuffData(bufenoSkill2Data.shieldBuffId);
             if (buffData == null) return;
             var duration = buffData.Duration;
-            var buffTimestamp = (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - serverTime);
+            var buffTimestamp = (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - serverTime) * 1000;
             onSelfBuffDurationUpdate?.Invoke((duration - buffTimestamp) / 1000f, duration / 1000f);
         }
 

@@ -67,7 +67,7 @@ namespace ArenaMode.CoreGameplay
             RaiseShowVfx(new ShowVfxData(
                 foxSkill2Data.aoeVfxId,
                 SpellOwner.Transform.Position, SpellOwner.Transform.Rotation,
-                customData: null, loadedCallback: null));
+                attachTarget: null, createdVfxHandler: null));
         }
 
         protected override void FinishCast()
@@ -111,7 +111,7 @@ namespace ArenaMode.CoreGameplay
             var buffData = AContentProvider.Instance.GetBuffData(foxSkill2Data.bonusBuffId);
             if (buffData == null) return;
             var duration = buffData.Duration;
-            var buffTimestamp = (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - serverTime);
+            var buffTimestamp = (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - serverTime) * 1000;
             onSelfBuffDurationUpdate?.Invoke((duration - buffTimestamp) / 1000f, duration / 1000f);
         }
 

@@ -128,7 +128,7 @@ namespace ArenaMode.CoreGameplay
             RaiseShowVfx(new ShowVfxData(
                 foxSkill3Data.bombBlowVfxId,
                 position, Quaternion.identity,
-                customData: null, loadedCallback: null));
+                attachTarget: null, createdVfxHandler: null));
         }
 
         protected virtual void ApplyAoe(Vector3 position)

@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using GameFrameworkQuickBuilder;
 using System.Threading.Tasks;
 
 namespace ArenaMode

@@ -261,9 +261,9 @@ namespace ArenaMode.SolePvpGameplay
             
             //Calculate time passed
             var nowMs = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
-            var diffInSeconds = (nowMs - startTimeServer) / 1000.0f;
+            var diffInSeconds = (nowMs - startTimeServer);
             
-            ShowStartWindow(localPlayer.PlayerID, gameData, currentStartCountdown - diffInSeconds);
+            ShowStartWindow(localPlayer != null ? localPlayer.PlayerID : -1, gameData, currentStartCountdown - diffInSeconds);
         }
 
         private void ShowStartWindow(int currentPlayerId, IGameData gameData, float currentStartCountdown)
@@ -332,7 +332,8 @@ namespace ArenaMode.SolePvpGameplay
         private void DoClientStartGame()
         {
             ShowActionPhaseWindow(localHero, gameData.players.Count());
-            cameraController.FocusTarget(localHero.transform, true);
+            if (localHero != null)
+                cameraController.FocusTarget(localHero.transform, true);
         }
         
         private void ShowActionPhaseWindow(IArenaHero localHero, int remainPetoAlive)
@@ -581,8 +582,8 @@ namespace ArenaMode.SolePvpGameplay
                 suspectData.GetName(),
                 victimData.GetName(),
                 suspectData.weapon,
-                userSuspectId != LocalPlayer.PlayerID,
-                userVictimId != LocalPlayer.PlayerID
+                userSuspectId != LocalPlayer?.PlayerID,
+                userVictimId != LocalPlayer?.PlayerID
                 );
             
             ArenaNetworkEventManager.soleSurvivalGameplay.PostEvent(PvpGameplayEventID.UIShowKillLog, showKillLogData);

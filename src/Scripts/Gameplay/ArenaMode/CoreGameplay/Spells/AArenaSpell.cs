@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Arena.Sfx;
 using Cysharp.Threading.Tasks;
 using FishNet.Object;
-using Helper.Singleton;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Sequence = DG.Tweening.Sequence;
@@ -475,6 +473,25 @@ namespace ArenaMode.CoreGameplay
             }
 
             return from;
+        }
+
+        protected virtual void ApplyDamage(float damage, IArenaEntity target)
+        {
+            if (!(target is IArenaAttackableEntity attackableEntity))
+            {
+                return;
+            }
+
+            var damageCalculator = new ArenaDamageCalculator(SpellOwner);
+            var output = damageCalculator.CalculateDamage(damage, attackableEntity, true);
+            RaiseTakeDamageEvent(new TakeDamageData(SpellOwner, target, output.damage, output.isCriticalHit, output.isMissed));
+
+            var lifeSteal = output.isMissed ? 0 : damageCalculator.CalculateLifeSteal(output.damage);
+            if (lifeSteal > 0 && !SpellOwner.IsDead())
+            {
+                var heal = new ArenaHealCalculator().CalculateHeal(lifeSteal, SpellOwner);
+                ArenaNetworkEventManager.coreGameplay.PostEvent(CoreGameplayEventID.EntityTakeHeal, new TakeHealData(SpellOwner, SpellOwner, heal));
+            }
         }
 
         protected virtual void RaiseTakeDamageEvent(TakeDamageData takeDamageData)

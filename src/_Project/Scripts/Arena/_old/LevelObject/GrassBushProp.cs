@@ -1,3 +1,4 @@
+using ArenaMode.CoreGameplay;
 using UnityEngine;
 
 namespace ArenaMode

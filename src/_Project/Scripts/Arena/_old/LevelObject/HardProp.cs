@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
-using FishNet.Component.Transforming;
+using ArenaMode.CoreGameplay;
 using UnityEngine.Serialization;
 
 namespace ArenaMode

@@ -1,10 +1,8 @@
 using ArenaMode.CoreGameplay;
-using Core.Authenticate;
 using Cysharp.Threading.Tasks;
 using FishNet.Managing;
 using FishNet.Transporting;
 using FishNet.Transporting.Tugboat;
-using MainGame.InstanceMatch;
 using System;
 using System.Threading.Tasks;
 using UnityEngine;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Helper.Math;
 using UnityEngine;
 
 namespace ArenaMode.CoreGameplay
@@ -257,7 +258,7 @@ namespace ArenaMode.CoreGameplay
 
         public override void Interrupt()
         {
-            switch (CurrentState)
+            switch ((BaseSpellState)CurrentState)
             {
                 case BaseSpellState.Idle:
                 case BaseSpellState.Cooldown:

@@ -1,5 +1,6 @@
 using Cysharp.Threading.Tasks;
 using System.Linq;
+using Helper.Math;
 using UnityEngine;
 
 namespace ArenaMode.CoreGameplay
@@ -201,7 +202,7 @@ namespace ArenaMode.CoreGameplay
 
         public override void Interrupt()
         {
-            switch (CurrentState)
+            switch ((BaseSpellState)CurrentState)
             {
                 case BaseSpellState.Idle:
                 case BaseSpellState.Cooldown:

@@ -1,3 +1,4 @@
+using Helper.Math;
 using UnityEngine;
 
 namespace ArenaMode.CoreGameplay

@@ -1,5 +1,3 @@
-using Doozy.Engine;
-using IAPMod.Configs;
 using UnityEngine;
 
 namespace ArenaMode.CoreGameplay

@@ -1,4 +1,3 @@
-using Base.UnityCore;
 using FishNet.Connection;
 using FishNet.Object;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using ArenaMode.CoreGameplay.Helper.Math;
+using Helper.Math;
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;

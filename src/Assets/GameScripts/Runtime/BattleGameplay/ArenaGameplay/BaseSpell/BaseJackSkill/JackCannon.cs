@@ -1,6 +1,4 @@
 using UnityEngine;
-using ArenaMode.Constant;
-using Helper.Object;
 
 namespace ArenaMode.CoreGameplay {
 	public class JackSkill2 : BaseJackSkill {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using ArenaMode.Constant;
-using Helper.Object;
 
 namespace ArenaMode.CoreGameplay {
 	public class JackSkill3 : BaseJackSkill {

@@ -54,7 +54,7 @@ namespace ArenaMode.CoreGameplay
             try
             {
                 var icon = await ResourceLoader.LoadSprite(iconPath);
-                if (iconPath == null)
+                if (icon == null)
                 {
                     return;
                 }

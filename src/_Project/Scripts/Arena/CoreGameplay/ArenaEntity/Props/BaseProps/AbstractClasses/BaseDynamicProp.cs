@@ -121,7 +121,7 @@ namespace ArenaMode.CoreGameplay
                 
                 if (!string.IsNullOrEmpty(animatorPath))
                 {
-                    await ResourceLoader.LoadAnimator(animatorPath);
+                    animatorController = await ResourceLoader.LoadAnimator(animatorPath);
                 }
                 
                 var newModel = Instantiate(modelPrefab, graphicHolder);
@@ -130,7 +130,7 @@ namespace ArenaMode.CoreGameplay
                 
                 newModel.TryGetComponent(out Animator modelAnimator);
 
-                if (animatorController != null && newModel == null)
+                if (animatorController != null && modelAnimator == null)
                 {
                     modelAnimator = newModel.AddComponent<Animator>();
                 }

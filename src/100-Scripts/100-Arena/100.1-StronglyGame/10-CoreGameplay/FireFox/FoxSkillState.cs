@@ -1,0 +1,8 @@
+namespace ArenaMode.CoreGameplay
+{
+    public enum FoxSkillState
+    {
+        ThirdIdle = (int)BaseSpellState.Channeling,
+        FourthIdle = (int)BaseSpellState.Cooldown,
+    }
+}

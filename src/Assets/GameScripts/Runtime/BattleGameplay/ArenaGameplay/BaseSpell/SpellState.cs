@@ -1,0 +1,8 @@
+namespace ArenaMode.CoreGameplay
+{
+    public enum SpellState
+    {
+        Channeling = (int)BaseSpellState.Channeling,
+        Cooldown = (int)BaseSpellState.Cooldown,
+    }
+}

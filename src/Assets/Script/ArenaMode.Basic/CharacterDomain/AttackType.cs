@@ -1,0 +1,8 @@
+namespace ArenaMode
+{
+    public enum AttackType
+    {
+        Melee = 0,
+        Range = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace ArenaMode
+{
+    public enum CharacterType
+    {
+        Hero = 0,
+        Monster = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace ArenaMode
+{
+    public enum ArenaTeam
+    {
+        Neutral = 0,
+        Free = 1,
+    }
+}

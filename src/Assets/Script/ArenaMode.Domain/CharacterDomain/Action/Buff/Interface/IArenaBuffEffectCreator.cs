@@ -1,0 +1,7 @@
+namespace ArenaMode
+{
+    public interface IArenaBuffEffectCreator
+    {
+        IArenaBuffEffect CreateEffect();
+    }
+}

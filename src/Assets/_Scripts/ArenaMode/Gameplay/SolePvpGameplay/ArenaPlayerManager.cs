@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cysharp.Threading.Tasks;
+using FishNet.Connection;
+using FishNet.Object;
+
+namespace ArenaMode.SolePvpGameplay
+{
+    public class ArenaPlayerManager : NetworkBehaviour
+    {
+        private Action onSyncDone;
+
+        public IEnumerable<ArenaNetworkPlayer> GetCurrentPlayers()
+        {
+            return FindObjectsOfType<ArenaNetworkPlayer>().Where(player => player != null && player.IsSpawned);
+        }
+
+        public void SyncData(NetworkConnection connection, Action onDone)
+        {
+            onSyncDone = onDone;
+            ServerRpcRequestSyncData(connection);
+        }
+
+        [ServerRpc(RequireOwnership = false)]
+        private void ServerRpcRequestSyncData(NetworkConnection connection)
+        {
+            TargetRpcSyncData(connection, GetCurrentPlayers().Select(player => player.PlayerID).ToList());
+        }
+
+        [TargetRpc]
+        private async void TargetRpcSyncData(NetworkConnection connection, List<int> playerIds)
+        {
+            // Wait until every player the server knows is spawned on this client
+            await UniTask.WaitUntil(() => playerIds.All(id => GetCurrentPlayers().Any(player => player.PlayerID == id)));
+            var callback = onSyncDone;
+            onSyncDone = null;
+            callback?.Invoke();
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ArenaMode.CoreGameplay
+{
+    public class LyMeleeAttackSpell : MeleeAttackSpell
+    {
+        protected ScriptableLyMeleeAttackSpell lyMeleeSpellData;
+
+        private readonly Dictionary<IArenaProjectile, HashSet<IArenaEntity>> slashHitEntities =
+            new Dictionary<IArenaProjectile, HashSet<IArenaEntity>>();
+
+        public override void LoadSpellData(IArenaSpellData spellData)
+        {
+            lyMeleeSpellData = spellData as ScriptableLyMeleeAttackSpell;
+            base.LoadSpellData(spellData);
+        }
+
+        protected override void ApplySyncSpellData(BaseArenaSpellSyncData data)
+        {
+            base.ApplySyncSpellData(data);
+            lyMeleeSpellData = spellData as ScriptableLyMeleeAttackSpell;
+        }
+
+        protected override void TriggerCast()
+        {
+            var damage = CalculateAttackDamage();
+            var hitEntities = new HashSet<IArenaEntity>();
+            foreach (var entity in FindTargetsInArc())
+            {
+                if (HitTarget(entity, damage))
+                {
+                    hitEntities.Add(entity);
+                }
+            }
+
+            LaunchSlash(hitEntities);
+        }
+
+        protected virtual void LaunchSlash(HashSet<IArenaEntity> alreadyHitEntities)
+        {
+            if (lyMeleeSpellData == null || string.IsNullOrEmpty(lyMeleeSpellData.slashProjectileId))
+            {
+                return;
+            }
+
+            var projectileData = AContentProvider.Instance.GetProjectileData(lyMeleeSpellData.slashProjectileId);
+            if (projectileData == null)
+            {
+                return;
+            }
+
+            var position = SpellOwner.Transform.Position + GetProjectileOffsetPosition(selectedDirection, lyMeleeSpellData.slashPositionOffset);
+            var rotation = Quaternion.LookRotation(selectedDirection, Vector3.up);
+            var projectile = ArenaServiceLocator.GetService<IEntityCreator>()
+                .CreateProjectile(projectileData.EntityLogicController, position, rotation);
+            if (projectile == null)
+            {
+                return;
+            }
+
+            projectile.LoadProjectileData(projectileData);
+            if (projectile is ArenaProjectile arenaProjectile)
+            {
+                arenaProjectile.SetSource(SpellOwner);
+            }
+
+            projectile.onDie += OnSlashDie;
+            projectile.EntityCollider.ColliderDetector.onTriggerEnter += OnSlashTriggerHit;
+            projectile.Initialize(position, rotation);
+            projectile.SetCurrentLifeTime(lyMeleeSpellData.slashLifeTime);
+            projectile.SetCurrentSpeed(lyMeleeSpellData.slashSpeed);
+            AGameController.Instance.AddEntityToManager(projectile);
+            projectile.SetActivated(true);
+            slashHitEntities.Add(projectile, alreadyHitEntities);
+        }
+
+        private void OnSlashDie(IArenaProjectile projectile)
+        {
+            projectile.onDie -= OnSlashDie;
+            projectile.EntityCollider.ColliderDetector.onTriggerEnter -= OnSlashTriggerHit;
+            slashHitEntities.Remove(projectile);
+        }
+
+        private void OnSlashTriggerHit(Collider collider, IEntityColliderDetector collisionDetector)
+        {
+            if (!collider.TryGetComponent(out IEntityColliderDetector entityColliderDetector) || entityColliderDetector.GetActor() == null)
+            {
+                return;
+            }
+
+            if (!entityColliderDetector.GetActor().TryGetComponent(out IArenaEntity hitEntity) || hitEntity == (IArenaEntity)SpellOwner)
+            {
+                return;
+            }
+
+            if (!collisionDetector.GetActor().TryGetComponent(out IArenaProjectile projectile) ||
+                !slashHitEntities.TryGetValue(projectile, out var hitEntities))
+            {
+                return;
+            }
+
+            if (hitEntity is IStaticMapProp staticMapProp)
+            {
+                if (staticMapProp.PreventBulletGoThrough)
+                {
+                    slashHitEntities.Remove(projectile);
+                    projectile.SetRemoved();
+                }
+
+                return;
+            }
+
+            if (hitEntities.Contains(hitEntity) || !ValidateTarget(hitEntity))
+            {
+                return;
+            }
+
+            if (HitTarget(hitEntity, CalculateAttackDamage()))
+            {
+                hitEntities.Add(hitEntity);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ArenaMode.CoreGameplay
+{
+    public class BaseArenaEntitySyncData
+    {
+        public int id;
+        public EntityTag tag;
+        public bool isActivated;
+        public string name;
+    }
+}
