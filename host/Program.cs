@@ -43,8 +43,9 @@ namespace ArenaMode.Host
             scene.name = "SoleSurvivalScene";
             var networkManager = scene.GetComponentInChildren<NetworkManager>();
             var room = scene.GetComponentInChildren<PvpGameplayRoomController>();
-            AddScreens(scene.transform.Find("UI/Windows"), "SolePvpGameplay/UI/Windows");
-            AddScreens(scene.transform.Find("UI/Panels"), "SolePvpGameplay/UI/Panels");
+            AddChildren(scene.transform.Find("UI/Windows"), "SolePvpGameplay/UI/Windows");
+            AddChildren(scene.transform.Find("UI/Panels"), "SolePvpGameplay/UI/Panels");
+            AddChildren(scene.transform.Find("Map/MapObject"), "SolePvpGameplay/Map");
 
             networkManager.ServerManager.StartConnection();
             networkManager.ClientManager.StartConnection();
@@ -88,13 +89,12 @@ namespace ArenaMode.Host
             return 0;
         }
 
-        // The UI manager registers each child of its holders by name as a window or panel
-        private static void AddScreens(Transform holder, string path)
+        // Scene parts kept as prefabs in a folder: UI windows/panels (registered by name), map content (placeholders, bushes, hard props, boundary)
+        private static void AddChildren(Transform parent, string path)
         {
             foreach (var prefab in Resources.LoadAll<GameObject>(path))
             {
-                var screen = Object.Instantiate(prefab, holder);
-                screen.name = prefab.name;
+                Object.Instantiate(prefab, parent).name = prefab.name;
             }
         }
 

@@ -81,7 +81,6 @@ namespace Cysharp.Threading.Tasks
 
     internal static class UniTaskLoop
     {
-        private static readonly Func<bool>[][] empty = new Func<bool>[0][];
         private static readonly System.Collections.Generic.List<Func<bool>> update = new System.Collections.Generic.List<Func<bool>>();
         private static readonly System.Collections.Generic.List<Func<bool>> lateUpdate = new System.Collections.Generic.List<Func<bool>>();
         private static readonly System.Collections.Generic.List<Func<bool>> endOfFrame = new System.Collections.Generic.List<Func<bool>>();

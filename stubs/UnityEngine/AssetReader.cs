@@ -139,7 +139,6 @@ namespace UnityEngine
         static FieldInfo FindField(FieldInfo[] all, string name)
         {
             foreach (var f in all) if (f.Name == name) return f;
-            foreach (var f in all) foreach (FormerlySerializedAsAttribute a in f.GetCustomAttributes(typeof(FormerlySerializedAsAttribute), false)) if (a.oldName == name) return f;
             foreach (var f in all) if (string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase)) return f;
             return null;
         }

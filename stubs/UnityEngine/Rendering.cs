@@ -62,17 +62,3 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 }
-
-namespace UnityEngine.Rendering
-{
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
-}
-
-namespace UnityEngine.Profiling
-{
-    public static class Profiler
-    {
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
-    }
-}

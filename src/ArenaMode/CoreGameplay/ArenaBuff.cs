@@ -8,7 +8,6 @@ using FishNet.Object.Synchronizing;
 using FishNet.Serializing;
 using FishNet.Serializing.Generated;
 using UnityEngine;
-using UnityEngine.Profiling;
 
 namespace ArenaMode.CoreGameplay {
     public class ArenaBuff : NetworkBehaviour, IArenaBuff, IUpdatable {

@@ -6,7 +6,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using FishNet.Object;
 using FishNet.Object.Synchronizing;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace ArenaMode.SolePvpGameplay {
     public class GameControllerSyncData {

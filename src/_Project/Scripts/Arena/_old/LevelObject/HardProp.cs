@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using ArenaMode.CoreGameplay;
-using UnityEngine.Serialization;
 
 namespace ArenaMode
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Serialization;
 using ArenaTargetFilter = ArenaMode.CoreGameplay.ArenaTargetFilter;
 
 namespace ArenaMode.CoreGameplay

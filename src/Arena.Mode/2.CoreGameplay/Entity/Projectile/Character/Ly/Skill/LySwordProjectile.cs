@@ -2,7 +2,6 @@ using FishNet.Connection;
 using FishNet.Object;
 using System;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace ArenaMode.CoreGameplay
 {
