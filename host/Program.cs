@@ -9,14 +9,12 @@ using ArenaMode.SolePvpGameplay;
 using FishNet.Managing;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace ArenaMode.Host
 {
     // Plays Unity's part for one match: builds the scene, runs host-mode networking and the frame loop.
     public static class Program
     {
-        private const string ScenePath = "SolePvpGameplay/Scenes/SoleSurvivalScene";
         private const float FrameStep = 1f / 30f;
 
         public static int Main(string[] args)
@@ -39,17 +37,9 @@ namespace ArenaMode.Host
             var gameId = (int)match["id"];
             var token = (string)match["players"]?.FirstOrDefault(p => !(bool?)p["bot"] ?? false)?["token"];
 
-            var scene = Object.Instantiate(Resources.Load<GameObject>(ScenePath));
-            scene.name = "SoleSurvivalScene";
+            var scene = MatchScene.Build();
             var networkManager = scene.GetComponentInChildren<NetworkManager>();
             var room = scene.GetComponentInChildren<PvpGameplayRoomController>();
-            AddChildren(scene.transform.Find("UI/Windows"), "SolePvpGameplay/UI/Windows");
-            AddChildren(scene.transform.Find("UI/Panels"), "SolePvpGameplay/UI/Panels");
-            AddChildren(scene.transform.Find("Map/MapObject"), "SolePvpGameplay/Map");
-
-            networkManager.ServerManager.StartConnection();
-            networkManager.ClientManager.StartConnection();
-            PlayerLoop.Tick(0f);
 
             var run = room.StartRoom(gameId);
             var commands = ReadCommands();
@@ -87,15 +77,6 @@ namespace ArenaMode.Host
 
             Console.WriteLine($"GameReturn {run.Result.GameReturn}");
             return 0;
-        }
-
-        // Scene parts kept as prefabs in a folder: UI windows/panels (registered by name), map content (placeholders, bushes, hard props, boundary)
-        private static void AddChildren(Transform parent, string path)
-        {
-            foreach (var prefab in Resources.LoadAll<GameObject>(path))
-            {
-                Object.Instantiate(prefab, parent).name = prefab.name;
-            }
         }
 
         // The file holds one match, an array of matches, or { "matches": [...] }

@@ -1,4 +1,5 @@
 // Stand-in for the game's backend web API (APIManager): a response body read by field name and converted to the caller's type.
+using System;
 using System.Dynamic;
 using Newtonsoft.Json.Linq;
 
@@ -15,14 +16,16 @@ namespace APIManager.Data
 
         public override bool TryGetMember(GetMemberBinder binder, out object result)
         {
-            var child = (token as JObject)?[binder.Name];
-            result = child == null ? null : new JsonData(child);
+            // A field the response leaves out reads as its type's default
+            result = new JsonData((token as JObject)?[binder.Name] ?? JValue.CreateNull());
             return true;
         }
 
         public override bool TryConvert(ConvertBinder binder, out object result)
         {
-            result = token.ToObject(binder.Type);
+            result = token.Type == JTokenType.Null
+                ? (binder.Type.IsValueType ? Activator.CreateInstance(binder.Type) : null)
+                : token.ToObject(binder.Type);
             return true;
         }
 

@@ -60,7 +60,7 @@ namespace Pathfinding
 
         private void Update()
         {
-            if (canSearch && autoRepath.mode != AutoRepathPolicy.Mode.Never)
+            if (canSearch && autoRepath.mode != AutoRepathPolicy.Mode.Never && HasDestination)
             {
                 repathTime += Time.deltaTime;
                 if (repathTime >= autoRepath.period)

@@ -157,6 +157,7 @@ namespace DG.Tweening
         static TweenManager()
         {
             PlayerLoop.onUpdate += Update;
+            PlayerLoop.onReset += tweens.Clear;
         }
 
         public static void Add(Tween tween) => tweens.Add(tween);

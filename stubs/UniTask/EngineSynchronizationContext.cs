@@ -16,6 +16,7 @@ namespace Cysharp.Threading.Tasks
         internal static void Initialize()
         {
             PlayerLoop.onUpdate += Pump;
+            PlayerLoop.onReset += () => queue.Clear();
         }
 
         public override void Post(SendOrPostCallback d, object state) => queue.Enqueue((d, state));
@@ -26,7 +27,7 @@ namespace Cysharp.Threading.Tasks
 
         private static void Pump()
         {
-            if (Current == null)
+            if (Current != instance)
             {
                 SetSynchronizationContext(instance);
             }

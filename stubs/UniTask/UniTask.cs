@@ -90,6 +90,7 @@ namespace Cysharp.Threading.Tasks
             PlayerLoop.onUpdate += () => Run(update);
             PlayerLoop.onLateUpdate += () => Run(lateUpdate);
             PlayerLoop.onEndOfFrame += () => Run(endOfFrame);
+            PlayerLoop.onReset += () => { update.Clear(); lateUpdate.Clear(); endOfFrame.Clear(); };
         }
 
         public static void Add(PlayerLoopTiming timing, Func<bool> step)

@@ -12,6 +12,7 @@ namespace UnityEngine
         public static event Action onUpdate;
         public static event Action onLateUpdate;
         public static event Action onEndOfFrame;
+        public static event Action onReset;
 
         internal static void Register(Behaviour b)
         {
@@ -80,6 +81,7 @@ namespace UnityEngine
             Physics.ResetState();
             Resources.UnloadAll();
             Time.Reset();
+            Raise(onReset);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using APIManager.Data;
 using ArenaMode.CoreGameplay;
+using ArenaMode.Host;
 using ArenaMode.SolePvpGameplay;
 using FishNet.Managing;
 using UnityEngine;
@@ -25,8 +26,12 @@ namespace ArenaMode.Tests
         public ArenaPvpEntityManager Entities => Object.FindObjectOfType<ArenaPvpEntityManager>();
 
         // players: "hero" for a bot, "hero:token" for a human with that token (user ids 1..n, one team each)
-        public static TestGame Start(params string[] players)
+        public static TestGame Start(params string[] players) => StartWithRewards("[]", players);
+
+        // bettingRewards: the match's "betting_rewards" as JSON, e.g. "[30, 15]"
+        public static TestGame StartWithRewards(string bettingRewards, params string[] players)
         {
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null); // the engine's context (set by Tick) runs continuations, not xunit's
             PlayerLoop.Reset();
             var list = players.Select((p, i) =>
             {
@@ -35,23 +40,13 @@ namespace ArenaMode.Tests
                 return $"{{ \"user_id\": {i + 1}, \"bot\": {(parts.Length == 1 ? "true" : "false")}, \"hero\": \"{parts[0]}\", \"hero_skin\": 1, \"weapon\": \"{parts[0]}Weapon\", \"team\": {i + 1}{token} }}";
             });
             var file = Path.Combine(Path.GetTempPath(), $"arena-test-{Guid.NewGuid():N}.json");
-            File.WriteAllText(file, $"{{ \"id\": 5, \"mode\": \"sole_survival\", \"players\": [{string.Join(",", list)}], \"betting_rewards\": [] }}");
+            File.WriteAllText(file, $"{{ \"id\": 5, \"mode\": \"sole_survival\", \"players\": [{string.Join(",", list)}], \"betting_rewards\": {bettingRewards} }}");
             ArenaViewModel.MatchFilePath = file;
 
             var game = new TestGame();
-            var scene = Object.Instantiate(Resources.Load<GameObject>("SolePvpGameplay/Scenes/SoleSurvivalScene"));
-            foreach (var (parent, path) in new[] { ("UI/Windows", "SolePvpGameplay/UI/Windows"), ("UI/Panels", "SolePvpGameplay/UI/Panels"), ("Map/MapObject", "SolePvpGameplay/Map") })
-            {
-                foreach (var prefab in Resources.LoadAll<GameObject>(path))
-                {
-                    Object.Instantiate(prefab, scene.transform.Find(parent)).name = prefab.name;
-                }
-            }
+            var scene = MatchScene.Build();
             game.Network = scene.GetComponentInChildren<NetworkManager>();
             game.Room = scene.GetComponentInChildren<PvpGameplayRoomController>();
-            game.Network.ServerManager.StartConnection();
-            game.Network.ClientManager.StartConnection();
-            PlayerLoop.Tick(0f);
             game.Run = game.Room.StartRoom(5);
             return game;
         }

@@ -444,7 +444,7 @@ namespace ArenaMode.SolePvpGameplay
             if (bushVisionHandler.IsInBush)
             {
                 var isSelf = localHero == bushVisionHandler.OwnerEntity;
-                bushVisionHandler.OwnerEntity.ShowBushGraphic(isSelf || bushVisionHandler.CanBeSeen(localHero));
+                bushVisionHandler.OwnerEntity.ShowBushGraphic(isSelf || (localHero != null && bushVisionHandler.CanBeSeen(localHero)));
             }
             else
             {

@@ -191,7 +191,7 @@ namespace ArenaMode.CoreGameplay
             base.Interrupt();
         }
 
-        protected float CalculateAttackDamage()
+        protected virtual float CalculateAttackDamage()
         {
             return SpellData.FlatDamage + SpellOwner.Stats.GetStatTotal(CharacterStatType.ATK) * (SpellData.DamageScale / 100f);
         }

@@ -22,6 +22,11 @@ namespace ArenaMode.CoreGameplay
             lyMeleeSpellData = spellData as ScriptableLyMeleeAttackSpell;
         }
 
+        protected override float CalculateAttackDamage()
+        {
+            return base.CalculateAttackDamage() + ((SpellOwner as LyHero)?.GetSkill3BonusAttackDamage() ?? 0);
+        }
+
         protected override void TriggerCast()
         {
             var damage = CalculateAttackDamage();

@@ -302,7 +302,6 @@ namespace ArenaMode.CoreGameplay
             }
 
             InterruptCastingSpell(spell);
-            SetCastingSpell(spell);
             spell.Execute(selectDirection);
         }
 
