@@ -37,11 +37,14 @@ namespace ArenaMode.Tests
         }
 
         [Fact]
-        public void StunnedBotWaitsAndDeadBotStops()
+        public void BotWaitsForPlayAndStopsWhenStunnedOrDead()
         {
             var game = TestGame.Start("Bufeno", "Fox:t2");
-            Assert.True(game.TickUntilState(GameState.Playing));
+            Assert.True(game.TickUntilState(GameState.WaitForPlayer));
             var bot = game.Hero(1);
+            var spawn = bot.Transform.Position;
+            Assert.True(game.TickUntilState(GameState.Playing));
+            Assert.True(bot.Transform.Position == spawn);
             game.Hero(2).SetPosition(bot.Transform.Position + new Vector3(7.5f, 0, 0));
             bool Moves(float seconds)
             {

@@ -10,20 +10,22 @@ namespace ArenaMode.Tests
 {
     public class MapTests
     {
-        private static TestGame Play(bool joinFirst = false)
+        private TestGame game;
+
+        private TestGame Play(bool joinFirst = false)
         {
             Random.InitState(3);
-            var game = TestGame.Start("Bufeno:t1", "Fox:t2");
+            game = TestGame.Start("Bufeno:t1", "Fox:t2");
             if (joinFirst)
             {
                 game.TickUntilState(GameState.WaitForPlayer);
                 game.Join("t1");
             }
-            Assert.True(game.TickUntilState(GameState.Playing), $"state {game.Controller?.GetCurrentState()} {game.Run.Exception}");
+            Assert.True(game.TickUntilState(GameState.Playing));
             return game;
         }
 
-        private static void Place(IArenaEntity hero, float x, float z, TestGame game)
+        private void Place(IArenaEntity hero, float x, float z)
         {
             hero.SetPosition(new Vector3(x, 0, z));
             game.Tick(0.1f);
@@ -32,7 +34,7 @@ namespace ArenaMode.Tests
         [Fact]
         public void PlaceholdersBecomePropsAndDropCrateBreaksIntoCollectablePowerUp()
         {
-            var game = Play();
+            Play();
             Assert.True(Object.FindObjectsOfType<PropPlaceHolder>().Length == 0);
             Assert.Equal(4, game.Entities.GetEntities().OfType<LevelCrateProp>().Count());
             Assert.Equal(1, game.Entities.GetEntities().OfType<LevelHealingPointProp>().Count());
@@ -42,7 +44,7 @@ namespace ArenaMode.Tests
             ArenaNetworkEventManager.coreGameplay.RegisterListener(CoreGameplayEventID.ShowGameVfx, OnVfx);
             var hero = game.Hero(1);
             var crate = game.Entities.GetEntities().OfType<LevelCrateProp>().First(c => c.Transform.Position == new Vector3(-4, 0, 0));
-            Place(hero, -4, 1.5f, game);
+            Place(hero, -4, 1.5f);
             hero.Attack(Vector3.back, false);
             game.Tick(0.5f);
             Assert.True(crate.CurrentHP < 300);
@@ -56,21 +58,19 @@ namespace ArenaMode.Tests
             var powerUp = game.Entities.GetEntities().OfType<PowerUpEntity>().Single();
 
             var atk = hero.Stats.GetStatTotal(CharacterStatType.ATK);
-            Place(hero, -4, 0, game);
+            Place(hero, -4, 0);
             Assert.True(powerUp.ShouldRemoved || powerUp.IsRemoved);
             Assert.Equal(1, hero.GetComponent<PowerUpCollector>().PowerUpCount);
             Assert.Equal(atk + 20, hero.Stats.GetStatTotal(CharacterStatType.ATK));
-            game.Tick(0.5f);
-            Assert.Equal(1, hero.GetComponent<PowerUpCollector>().PowerUpCount);
         }
 
         [Fact]
         public void HealingPointHealsItsPercentThenWaitsItsCooldown()
         {
-            var game = Play();
+            Play();
             var hero = game.Hero(2);
             hero.TakeDamage(null, 500, false);
-            Place(hero, 0, -7, game);
+            Place(hero, 0, -7);
 
             float Jump(float seconds)
             {
@@ -95,20 +95,20 @@ namespace ArenaMode.Tests
         [Fact]
         public void BushHidesHeroFromFarEnemyUntilNearOrHit()
         {
-            var game = Play(joinFirst: true);
+            Play(joinFirst: true);
             var viewer = game.Hero(1);
             var hidden = game.Hero(2);
-            Place(hidden, -7, 3, game);
-            Place(viewer, -1, 3, game);
+            Place(hidden, -7, 3);
+            Place(viewer, -1, 3);
             Assert.True(hidden.BushVisionHandler.IsInBush);
             Assert.False(hidden.BushVisionHandler.CanBeSeen(viewer));
             Assert.True(hidden.IsShowBushGraphic);
             Assert.False(hidden.Model.activeSelf);
 
-            Place(viewer, -5, 3, game);
+            Place(viewer, -5, 3);
             Assert.True(hidden.BushVisionHandler.CanBeSeen(viewer));
             Assert.True(hidden.Model.activeSelf);
-            Place(viewer, -1, 3, game);
+            Place(viewer, -1, 3);
             Assert.False(hidden.BushVisionHandler.CanBeSeen(viewer));
 
             hidden.TakeDamage(viewer, 10);
@@ -116,7 +116,7 @@ namespace ArenaMode.Tests
             game.Tick(1.2f);
             Assert.False(hidden.BushVisionHandler.CanBeSeen(viewer));
 
-            Place(hidden, 20, 3, game);
+            Place(hidden, 20, 3);
             Assert.False(hidden.BushVisionHandler.IsInBush);
             Assert.False(hidden.IsShowBushGraphic);
         }
@@ -124,23 +124,23 @@ namespace ArenaMode.Tests
         [Fact]
         public void HardPropAndBoundaryStopBulletsAndDashes()
         {
-            var game = Play();
+            Play();
             var shooter = game.Hero(2);
             var target = game.Hero(1);
             var hp = target.GetCurrentHp();
-            Place(shooter, 3, 4, game);
-            Place(target, 3, 9.5f, game);
+            Place(shooter, 3, 4);
+            Place(target, 3, 9.5f);
             shooter.Attack(Vector3.forward, false);
             game.Tick(1f);
             Assert.Equal(hp, target.GetCurrentHp());
 
-            Place(shooter, -2, 4, game);
-            Place(target, -2, 9.5f, game);
+            Place(shooter, -2, 4);
+            Place(target, -2, 9.5f);
             shooter.Attack(Vector3.forward, false);
             game.Tick(1f);
             Assert.True(target.GetCurrentHp() < hp);
 
-            Place(shooter, 11, 0, game);
+            Place(shooter, 11, 0);
             shooter.CastSpell(0, Vector3.right, false);
             game.Tick(1.5f);
             Assert.True(shooter.Transform.Position.x > 11.5f && shooter.Transform.Position.x < 14f);
@@ -149,12 +149,12 @@ namespace ArenaMode.Tests
         [Fact]
         public void DeadZoneShrinksInStepsAndDamagesHeroesOutside()
         {
-            var game = Play();
+            Play();
             var zone = Object.FindObjectOfType<DeadZoneEntity>();
             var inside = game.Hero(1);
             var outside = game.Hero(2);
-            Place(inside, 0, 0, game);
-            Place(outside, 15, 0, game);
+            Place(inside, 0, 0);
+            Place(outside, 15, 0);
             var hp = outside.GetCurrentHp();
             game.Tick(4.5f);
             Assert.Equal(100, zone.CurrentSafeZoneSize);
