@@ -44,10 +44,12 @@ namespace ArenaMode.Tests
             ArenaNetworkEventManager.coreGameplay.RegisterListener(CoreGameplayEventID.ShowGameVfx, OnVfx);
             var hero = game.Hero(1);
             var crate = game.Entities.GetEntities().OfType<LevelCrateProp>().First(c => c.Transform.Position == new Vector3(-4, 0, 0));
-            Place(hero, -4, 1.5f);
-            hero.Attack(Vector3.back, false);
+            var shooter = game.Hero(2);
+            Place(shooter, -4, 3f);
+            shooter.Attack(Vector3.back, false);
             game.Tick(0.5f);
             Assert.True(crate.CurrentHP < 300);
+            Place(hero, -4, 1.5f);
             Assert.Equal(Mathf.CeilToInt(crate.CurrentHP).ToString(), crate.GetComponentInChildren<CharacterHeadUI>().textHp.text);
 
             Assert.True(game.TickUntil(() => { hero.Attack(Vector3.back, false); return crate.IsDead(); }, 10));

@@ -252,23 +252,15 @@ namespace ArenaMode.CoreGameplay
                 return;
             }
 
-            if (hitEntity is IStaticMapProp staticMapProp)
+            if (ValidateTarget(hitEntity) && hitEntity is IArenaAttackableEntity attackableEntity && attackableEntity.CanTakeDamage())
             {
-                if (staticMapProp.PreventBulletGoThrough)
-                {
-                    RemoveBullet(projectile);
-                }
-
-                return;
+                ApplyDamage(CalculateAttackDamage(), hitEntity);
+                RemoveBullet(projectile);
             }
-
-            if (!ValidateTarget(hitEntity) || !(hitEntity is IArenaAttackableEntity attackableEntity) || !attackableEntity.CanTakeDamage())
+            else if (hitEntity is IStaticMapProp staticMapProp && staticMapProp.PreventBulletGoThrough)
             {
-                return;
+                RemoveBullet(projectile);
             }
-
-            ApplyDamage(CalculateAttackDamage(), hitEntity);
-            RemoveBullet(projectile);
         }
 
         private void RemoveBullet(IArenaProjectile projectile)
