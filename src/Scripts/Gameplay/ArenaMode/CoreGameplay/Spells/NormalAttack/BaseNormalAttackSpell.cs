@@ -196,6 +196,16 @@ namespace ArenaMode.CoreGameplay
             return SpellData.FlatDamage + SpellOwner.Stats.GetStatTotal(CharacterStatType.ATK) * (SpellData.DamageScale / 100f);
         }
 
+        // The entity that a projectile of this spell touched (not the owner), and the projectile itself.
+        protected bool TryGetProjectileHit(Collider collider, IEntityColliderDetector collisionDetector, out IArenaEntity hitEntity, out IArenaProjectile projectile)
+        {
+            hitEntity = null;
+            projectile = null;
+            return collider.TryGetComponent(out IEntityColliderDetector entityColliderDetector) && entityColliderDetector.GetActor() != null
+                && entityColliderDetector.GetActor().TryGetComponent(out hitEntity) && hitEntity != (IArenaEntity)SpellOwner
+                && collisionDetector.GetActor().TryGetComponent(out projectile);
+        }
+
         protected void ShowVfx(string vfxId, Vector3 position, Quaternion rotation)
         {
             if (!string.IsNullOrEmpty(vfxId))

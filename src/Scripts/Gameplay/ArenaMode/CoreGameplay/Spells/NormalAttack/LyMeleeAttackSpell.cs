@@ -89,17 +89,7 @@ namespace ArenaMode.CoreGameplay
 
         private void OnSlashTriggerHit(Collider collider, IEntityColliderDetector collisionDetector)
         {
-            if (!collider.TryGetComponent(out IEntityColliderDetector entityColliderDetector) || entityColliderDetector.GetActor() == null)
-            {
-                return;
-            }
-
-            if (!entityColliderDetector.GetActor().TryGetComponent(out IArenaEntity hitEntity) || hitEntity == (IArenaEntity)SpellOwner)
-            {
-                return;
-            }
-
-            if (!collisionDetector.GetActor().TryGetComponent(out IArenaProjectile projectile) ||
+            if (!TryGetProjectileHit(collider, collisionDetector, out var hitEntity, out var projectile) ||
                 !slashHitEntities.TryGetValue(projectile, out var hitEntities))
             {
                 return;

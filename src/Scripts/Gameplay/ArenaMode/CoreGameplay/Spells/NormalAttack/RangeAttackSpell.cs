@@ -237,17 +237,7 @@ namespace ArenaMode.CoreGameplay
 
         private void OnBulletTriggerHit(Collider collider, IEntityColliderDetector collisionDetector)
         {
-            if (!collider.TryGetComponent(out IEntityColliderDetector entityColliderDetector) || entityColliderDetector.GetActor() == null)
-            {
-                return;
-            }
-
-            if (!entityColliderDetector.GetActor().TryGetComponent(out IArenaEntity hitEntity) || hitEntity == (IArenaEntity)SpellOwner)
-            {
-                return;
-            }
-
-            if (!collisionDetector.GetActor().TryGetComponent(out IArenaProjectile projectile) || !flyingBullets.Contains(projectile))
+            if (!TryGetProjectileHit(collider, collisionDetector, out var hitEntity, out var projectile) || !flyingBullets.Contains(projectile))
             {
                 return;
             }
