@@ -81,6 +81,13 @@ namespace ArenaMode.Tests
             ly.Attack(Vector3.right, false);
             game.Tick(0.6f);
             Assert.Equal(hit + Reduced(ly.GetAttackDamage() + ly.GetSkill3BonusAttackDamage(), fox), Lost(fox), 2);
+
+            var crate = game.Entities.GetEntities().OfType<LevelCrateProp>().First(c => c.Transform.Position == new Vector3(-4, 0, 0));
+            Put(game, 1, -4, 3.5f);
+            Assert.True(game.TickUntil(() => ly.CanAttack(), 1f));
+            ly.Attack(Vector3.back, false); // out of the arc's reach: only the slash can hit the crate, which also stops it
+            game.Tick(0.6f);
+            Assert.True(crate.CurrentHP < 300);
         }
 
         [Fact]

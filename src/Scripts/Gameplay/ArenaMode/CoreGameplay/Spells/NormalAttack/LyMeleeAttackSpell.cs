@@ -95,25 +95,15 @@ namespace ArenaMode.CoreGameplay
                 return;
             }
 
-            if (hitEntity is IStaticMapProp staticMapProp)
-            {
-                if (staticMapProp.PreventBulletGoThrough)
-                {
-                    slashHitEntities.Remove(projectile);
-                    projectile.SetRemoved();
-                }
-
-                return;
-            }
-
-            if (hitEntities.Contains(hitEntity) || !ValidateTarget(hitEntity))
-            {
-                return;
-            }
-
-            if (HitTarget(hitEntity, CalculateAttackDamage()))
+            if (!hitEntities.Contains(hitEntity) && ValidateTarget(hitEntity) && HitTarget(hitEntity, CalculateAttackDamage()))
             {
                 hitEntities.Add(hitEntity);
+            }
+
+            if (hitEntity is IStaticMapProp staticMapProp && staticMapProp.PreventBulletGoThrough)
+            {
+                slashHitEntities.Remove(projectile);
+                projectile.SetRemoved();
             }
         }
     }
