@@ -196,6 +196,32 @@ namespace ArenaMode.CoreGameplay
             return SpellData.FlatDamage + SpellOwner.Stats.GetStatTotal(CharacterStatType.ATK) * (SpellData.DamageScale / 100f);
         }
 
+        // Creates a projectile of this spell's owner and sets it flying.
+        protected IArenaProjectile LaunchProjectile(IProjectileData projectileData, Vector3 position, Quaternion rotation, int lifeTime, int speed, ProjectileEvent onDie, OnTrigger onHit)
+        {
+            var projectile = ArenaServiceLocator.GetService<IEntityCreator>()
+                .CreateProjectile(projectileData.EntityLogicController, position, rotation);
+            if (projectile == null)
+            {
+                return null;
+            }
+
+            projectile.LoadProjectileData(projectileData);
+            if (projectile is ArenaProjectile arenaProjectile)
+            {
+                arenaProjectile.SetSource(SpellOwner);
+            }
+
+            projectile.onDie += onDie;
+            projectile.EntityCollider.ColliderDetector.onTriggerEnter += onHit;
+            projectile.Initialize(position, rotation);
+            projectile.SetCurrentLifeTime(lifeTime);
+            projectile.SetCurrentSpeed(speed);
+            AGameController.Instance.AddEntityToManager(projectile);
+            projectile.SetActivated(true);
+            return projectile;
+        }
+
         // The entity that a projectile of this spell touched (not the owner), and the projectile itself.
         protected bool TryGetProjectileHit(Collider collider, IEntityColliderDetector collisionDetector, out IArenaEntity hitEntity, out IArenaProjectile projectile)
         {

@@ -57,27 +57,11 @@ namespace ArenaMode.CoreGameplay
 
             var position = SpellOwner.Transform.Position + GetProjectileOffsetPosition(selectedDirection, lyMeleeSpellData.slashPositionOffset);
             var rotation = Quaternion.LookRotation(selectedDirection, Vector3.up);
-            var projectile = ArenaServiceLocator.GetService<IEntityCreator>()
-                .CreateProjectile(projectileData.EntityLogicController, position, rotation);
-            if (projectile == null)
+            var projectile = LaunchProjectile(projectileData, position, rotation, lyMeleeSpellData.slashLifeTime, lyMeleeSpellData.slashSpeed, OnSlashDie, OnSlashTriggerHit);
+            if (projectile != null)
             {
-                return;
+                slashHitEntities.Add(projectile, alreadyHitEntities);
             }
-
-            projectile.LoadProjectileData(projectileData);
-            if (projectile is ArenaProjectile arenaProjectile)
-            {
-                arenaProjectile.SetSource(SpellOwner);
-            }
-
-            projectile.onDie += OnSlashDie;
-            projectile.EntityCollider.ColliderDetector.onTriggerEnter += OnSlashTriggerHit;
-            projectile.Initialize(position, rotation);
-            projectile.SetCurrentLifeTime(lyMeleeSpellData.slashLifeTime);
-            projectile.SetCurrentSpeed(lyMeleeSpellData.slashSpeed);
-            AGameController.Instance.AddEntityToManager(projectile);
-            projectile.SetActivated(true);
-            slashHitEntities.Add(projectile, alreadyHitEntities);
         }
 
         private void OnSlashDie(IArenaProjectile projectile)

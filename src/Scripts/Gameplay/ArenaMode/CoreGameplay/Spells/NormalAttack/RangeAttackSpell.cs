@@ -161,27 +161,11 @@ namespace ArenaMode.CoreGameplay
                 return;
             }
 
-            var projectile = ArenaServiceLocator.GetService<IEntityCreator>()
-                .CreateProjectile(projectileData.EntityLogicController, position, rotation);
-            if (projectile == null)
+            var projectile = LaunchProjectile(projectileData, position, rotation, CalculateBulletLifeTime(), CalculateBulletSpeed(), OnBulletDie, OnBulletTriggerHit);
+            if (projectile != null)
             {
-                return;
+                flyingBullets.Add(projectile);
             }
-
-            projectile.LoadProjectileData(projectileData);
-            if (projectile is ArenaProjectile arenaProjectile)
-            {
-                arenaProjectile.SetSource(SpellOwner);
-            }
-
-            projectile.onDie += OnBulletDie;
-            projectile.EntityCollider.ColliderDetector.onTriggerEnter += OnBulletTriggerHit;
-            projectile.Initialize(position, rotation);
-            projectile.SetCurrentLifeTime(CalculateBulletLifeTime());
-            projectile.SetCurrentSpeed(CalculateBulletSpeed());
-            AGameController.Instance.AddEntityToManager(projectile);
-            projectile.SetActivated(true);
-            flyingBullets.Add(projectile);
 
             if (!string.IsNullOrEmpty(rangeSpellData.ShootSfxId))
             {
