@@ -77,8 +77,24 @@ namespace Pathfinding
 
             var offset = target - transform.position;
             offset.y = 0;
-            transform.position += offset.normalized * Mathf.Min(maxSpeed * Time.deltaTime, offset.magnitude);
+            var step = offset.normalized * Mathf.Min(maxSpeed * Time.deltaTime, offset.magnitude);
+            var stuck = IsBlocked(transform.position);
+            foreach (var next in new[] { step, new Vector3(step.x, 0, 0), new Vector3(0, 0, step.z) })
+            {
+                if (stuck || !IsBlocked(transform.position + next))
+                {
+                    transform.position += next;
+                    break;
+                }
+            }
             transform.rotation = Quaternion.LookRotation(offset);
+        }
+
+        // The graph leaves out the solid colliders of the obstacle layers: a step never enters one, it keeps its free axis
+        private bool IsBlocked(Vector3 position)
+        {
+            var obstacles = LayerMask.GetMask("HardBlock", "SoftBlock");
+            return Physics.OverlapSphere(position + Vector3.up * radius, radius, obstacles, QueryTriggerInteraction.Ignore).Length > 0;
         }
     }
 

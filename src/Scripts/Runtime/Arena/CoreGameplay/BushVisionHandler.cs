@@ -150,13 +150,14 @@ namespace ArenaMode.CoreGameplay
 
             for (var i = 0; i < seeableEntities.Count; i++)
             {
-                if (seeableEntities != null)
+                if (seeableEntities[i] != null)
                 {
                     seeableEntities[i].BushVisionHandler.RemoveEntityCanSee(OwnerEntity.ID);
                 }
             }
 
             seeableEntities.Clear();
+            stayingEntities.Clear();
         }
 
         public void TemporaryRevealedAll(float time)

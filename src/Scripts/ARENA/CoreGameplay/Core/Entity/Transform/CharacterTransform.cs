@@ -18,12 +18,34 @@ namespace ArenaMode.CoreGameplay
 
         public override void MoveDirection(Vector3 direction, float speed)
         {
-            transform.position += direction.normalized * speed * Time.deltaTime;
+            MoveBy(direction.normalized * speed * Time.deltaTime);
         }
 
         public override void MoveToPosition(Vector3 destination, float speed)
         {
-            transform.position = Vector3.MoveTowards(transform.position, destination, speed * Time.deltaTime);
+            MoveBy(Vector3.MoveTowards(transform.position, destination, speed * Time.deltaTime) - transform.position);
+        }
+
+        // On the Character layer the body keeps out of solid props and the boundary: a blocked step keeps its free axis and
+        // slides along the solid. A dashing spell (its own layer) stops at solids itself; a body already inside one walks out.
+        private void MoveBy(Vector3 step)
+        {
+            var radius = GetComponent<AEntityCollider>().GetBoundaryRadius();
+            var free = gameObject.layer != LayerMask.NameToLayer(Const.DEFAULT_CHARACTER_LAYER) || IsBlocked(transform.position, radius);
+            foreach (var next in new[] { step, new Vector3(step.x, 0, 0), new Vector3(0, 0, step.z) })
+            {
+                if (free || !IsBlocked(transform.position + next, radius))
+                {
+                    transform.position += next;
+                    return;
+                }
+            }
+        }
+
+        private static bool IsBlocked(Vector3 position, float radius)
+        {
+            var layers = LayerMask.GetMask(Const.HARD_BLOCK_LAYER, Const.SOFT_BLOCK_LAYER);
+            return Physics.OverlapSphere(position + Vector3.up * radius, radius, layers, QueryTriggerInteraction.Ignore).Length > 0;
         }
 
         public override void RotateTo(Quaternion rotation, float speed)
