@@ -64,6 +64,7 @@ namespace ArenaMode.Tests
             Assert.True(powerUp.ShouldRemoved || powerUp.IsRemoved);
             Assert.Equal(1, hero.GetComponent<PowerUpCollector>().PowerUpCount);
             Assert.Equal(atk + 20, hero.Stats.GetStatTotal(CharacterStatType.ATK));
+            Assert.Equal(2, Object.FindObjectsOfType<GrassBushProp>().Count(b => b.GetComponent<Animator>().GetParameter("wave") is true));
         }
 
         [Fact]
@@ -112,6 +113,11 @@ namespace ArenaMode.Tests
             Assert.True(hidden.Model.activeSelf);
             Place(viewer, -1, 3);
             Assert.False(hidden.BushVisionHandler.CanBeSeen(viewer));
+            Place(viewer, -6, 3);
+            Place(viewer, -4.5f, 3);
+            Assert.False(viewer.BushVisionHandler.IsInBush);
+            Assert.True(hidden.BushVisionHandler.CanBeSeen(viewer));
+            Place(viewer, -1, 3);
 
             hidden.TakeDamage(viewer, 10);
             Assert.True(hidden.BushVisionHandler.CanBeSeen(viewer));
@@ -146,6 +152,27 @@ namespace ArenaMode.Tests
             shooter.CastSpell(0, Vector3.right, false);
             game.Tick(1.5f);
             Assert.True(shooter.Transform.Position.x > 11.5f && shooter.Transform.Position.x < 14f);
+        }
+
+        [Fact]
+        public void WalkingStopsAtBoundaryAndCrateFacesAndSlidesAlongThem()
+        {
+            Play();
+            var hero = game.Hero(2);
+            Place(hero, 0, -12);
+            hero.SetMoving(new Vector3(1, 0, -1));
+            game.Tick(1.5f);
+            Assert.InRange(hero.Transform.Position.z, -13.5f, -13.3f);
+            Assert.True(hero.Transform.Position.x > 2.5f);
+
+            var crate = game.Entities.GetEntities().OfType<LevelCrateProp>().First(c => c.Transform.Position == new Vector3(0, 0, -4));
+            Place(hero, 0, -2);
+            hero.SetMoving(Vector3.back);
+            game.Tick(1f);
+            Assert.InRange(hero.Transform.Position.z, -2.9f, -2.7f);
+            crate.TakeDamage(hero, 1000);
+            game.Tick(1f);
+            Assert.True(crate.IsDead() && hero.Transform.Position.z < -5);
         }
 
         [Fact]

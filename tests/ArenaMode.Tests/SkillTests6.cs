@@ -1,5 +1,6 @@
 using System.Linq;
 using ArenaMode.CoreGameplay;
+using ArenaMode.Host;
 using ArenaMode.SolePvpGameplay;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,7 @@ namespace ArenaMode.Tests
         public void Jack1_HeadOrbitsRecastCyclesOrbitLocksOthers()
         {
             var h = Setup(out var game, "Jack", 2f);
+            game.Join("t");
             var jack = (JackHero)h[0];
             var skill2 = (BaseJackSkill)jack.GetSpellByIndex(1);
             var lockEvents = 0;
@@ -59,6 +61,9 @@ namespace ArenaMode.Tests
             game.Tick(0.4f);
             Assert.Equal(3f, Dist(head, P), 1);
             Assert.True(Hp(h[1]) < hp);
+            new HostScreen().Execute("skill 1 0 0"); // a tap on the skill 1 button recasts too
+            game.Tick(0.4f);
+            Assert.Equal(2f, Dist(head, P), 1);
 
             Assert.True(game.TickUntil(() => State(jack, 0) == Cooldown, 5f));
             Assert.True(jack.GetModelPart("Head").activeSelf);
@@ -183,6 +188,8 @@ namespace ArenaMode.Tests
             game.Tick(0.3f);
             Assert.Equal(4f, remain);
             Assert.Equal(ly.GetMaxHp() * 0.3f, ly.Attributes.CurrentVirtualHP, 1);
+            game.Tick(2f);
+            Assert.Contains(Object.FindObjectsOfType<DefaultVfxHandler>(), v => v.VfxData.ID == "Ly_Shield");
             Assert.True(game.TickUntil(() => State(ly, 1) == Cooldown, 4f));
             Assert.Equal(0f, ly.Attributes.CurrentVirtualHP);
         }
@@ -199,6 +206,8 @@ namespace ArenaMode.Tests
             Assert.True(ly.IsAffectingSkill3);
             Assert.Equal(speed * 1.5f, Stat(ly, MoveSpeed), 2);
             Assert.Equal(attackSpeed + 1, Stat(ly, AttackSpeed), 2);
+            var crate = game.Entities.GetEntities().OfType<LevelCrateProp>().First();
+            Post(CoreGameplayEventID.EntityTakeDamage, new TakeDamageData(ly, crate, 100000));
             Post(CoreGameplayEventID.EntityTakeDamage, new TakeDamageData(ly, h[1], 100000));
             game.Tick(0.1f);
             Assert.True(h[1].IsDead());

@@ -31,8 +31,8 @@ namespace ArenaMode.Tests
         private static void Hit(IArenaEntity from, IArenaEntity target, float damage, bool crit = false, bool missed = false)
             => ArenaNetworkEventManager.coreGameplay.PostEvent(CoreGameplayEventID.EntityTakeDamage, new TakeDamageData(from, target, damage, crit, missed));
 
-        private static void Press<T>(Component control, ExecuteEvents.EventFunction<T> handler) where T : IEventSystemHandler
-            => ExecuteEvents.Execute(control.gameObject, new PointerEventData(null) { position = (Vector2)control.transform.position + new Vector2(1000, 0) }, handler);
+        private static void Press<T>(Component control, ExecuteEvents.EventFunction<T> handler, float x = 1000, float y = 0) where T : IEventSystemHandler
+            => ExecuteEvents.Execute(control.gameObject, new PointerEventData(null) { position = (Vector2)control.transform.position + new Vector2(x, y) }, handler);
 
         [Fact]
         public void TypedCommandsMoveAttackAndCastThroughTheControls()
@@ -95,6 +95,8 @@ namespace ArenaMode.Tests
             game.Tick(0.1f);
             var indicator = (SpellIndicator)hero.GetSpellByIndex(1).GetIndicator();
             Assert.True(indicator.gameObject.activeSelf && indicator.transform.Find("Holder").forward.x > 0.99f);
+            Press(skill2, ExecuteEvents.dragHandler, 0, 1000);
+            Assert.True(indicator.transform.Find("Holder").forward.z > 0.99f);
             Assert.Equal(hero.Transform.Position, indicator.transform.position);
 
             // release: Jack's skill 2 runs, skill 1 is locked and shows its lock cover
@@ -139,6 +141,8 @@ namespace ArenaMode.Tests
             Hit(game.Hero(2), hero, 5000);
             game.Tick(3.5f);
             Assert.Equal("Defeat Top 2", Text(Windows, "EndGameWindow/Result") + " " + Text(Windows, "EndGameWindow/Position"));
+            var holder = Windows.Find("EndGameWindow/Character/Holder");
+            Assert.Equal("1 Hero(Clone) Weapon(Clone)", $"{holder.childCount} {holder.GetChild(0).name} {holder.GetChild(0).Find("WeaponBone").GetChild(0).name}");
             Assert.False(window.gameObject.activeSelf);
         }
 

@@ -6,6 +6,7 @@ namespace Helper.Math
     {
         public static Quaternion ConvertDirectionToQuaternion(this Vector3 direction)
         {
+            direction = new Vector3(direction.x, 0, direction.y);
             if (direction.sqrMagnitude == 0)
             {
                 return Quaternion.identity;
@@ -16,8 +17,7 @@ namespace Helper.Math
 
         public static Quaternion ConvertDirectionToQuaternionOXZ(this Vector3 direction)
         {
-            direction.y = 0;
-            return ConvertDirectionToQuaternion(direction);
+            return ConvertDirectionToQuaternion(new Vector3(direction.x, direction.z));
         }
     }
 }

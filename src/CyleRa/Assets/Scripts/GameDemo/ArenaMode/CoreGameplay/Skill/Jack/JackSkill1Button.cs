@@ -31,6 +31,11 @@ namespace ArenaMode.CoreGameplay
             base.OnSpellStateChange(spellState);
         }
 
+        protected override bool CanPressDown()
+        {
+            return base.CanPressDown() || jackSkill1.AbleToRecast();
+        }
+
         private void OnStatusLockChanged(bool isLocked)
         {
             lockCover.SetActive(isLocked && jackSkill1.CurrentState == (int) BaseSpellState.Idle);
