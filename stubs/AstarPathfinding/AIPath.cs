@@ -31,6 +31,8 @@ namespace Pathfinding
         public AutoRepathPolicy autoRepath = new AutoRepathPolicy();
         public Action onSearchPath;
 
+        private static readonly int ObstacleLayers = LayerMask.GetMask("HardBlock", "SoftBlock");
+
         private Vector3 target = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
         private float repathTime;
 
@@ -93,8 +95,7 @@ namespace Pathfinding
         // The graph leaves out the solid colliders of the obstacle layers: a step never enters one, it keeps its free axis
         private bool IsBlocked(Vector3 position)
         {
-            var obstacles = LayerMask.GetMask("HardBlock", "SoftBlock");
-            return Physics.OverlapSphere(position + Vector3.up * radius, radius, obstacles, QueryTriggerInteraction.Ignore).Length > 0;
+            return Physics.OverlapSphere(position + Vector3.up * radius, radius, ObstacleLayers, QueryTriggerInteraction.Ignore).Length > 0;
         }
     }
 

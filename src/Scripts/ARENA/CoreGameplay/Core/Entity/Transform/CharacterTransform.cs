@@ -7,6 +7,8 @@ namespace ArenaMode.CoreGameplay
 {
     public class CharacterTransform : AEntityTransform
     {
+        private static readonly int BlockingLayers = LayerMask.GetMask(Const.HARD_BLOCK_LAYER, Const.SOFT_BLOCK_LAYER);
+
         public override Vector3 Position => transform.position;
         public override Quaternion Rotation => transform.rotation;
         public override Vector3 FaceDirection => transform.forward;
@@ -44,8 +46,7 @@ namespace ArenaMode.CoreGameplay
 
         private static bool IsBlocked(Vector3 position, float radius)
         {
-            var layers = LayerMask.GetMask(Const.HARD_BLOCK_LAYER, Const.SOFT_BLOCK_LAYER);
-            return Physics.OverlapSphere(position + Vector3.up * radius, radius, layers, QueryTriggerInteraction.Ignore).Length > 0;
+            return Physics.OverlapSphere(position + Vector3.up * radius, radius, BlockingLayers, QueryTriggerInteraction.Ignore).Length > 0;
         }
 
         public override void RotateTo(Quaternion rotation, float speed)
