@@ -35,7 +35,7 @@ namespace ArenaMode.Host
             }
 
             var gameId = (int)match["id"];
-            var token = (string)match["players"]?.FirstOrDefault(p => !(bool?)p["bot"] ?? false)?["token"];
+            var token = (string)match["players"]?.FirstOrDefault(p => !((bool?)p["bot"] ?? false))?["token"];
 
             var scene = MatchScene.Build();
             var networkManager = scene.GetComponentInChildren<NetworkManager>();

@@ -42,6 +42,8 @@ namespace ArenaMode.Tests
             var game = TestGame.Start("Bufeno", "Fox:t2");
             Assert.True(game.TickUntilState(GameState.WaitForPlayer));
             var bot = game.Hero(1);
+            game.Hero(2).gameObject.AddComponent<CharacterAISupporter>(); // not a bot: its stats still change
+            game.Hero(2).AddStatModifier(new CharacterStatModifier(CharacterStatType.ATK, 0, 1, 0));
             var spawn = bot.Transform.Position;
             Assert.True(game.TickUntilState(GameState.Playing));
             Assert.True(bot.Transform.Position == spawn);

@@ -44,6 +44,7 @@ namespace ArenaMode.Tests
             ArenaNetworkEventManager.coreGameplay.RegisterListener(CoreGameplayEventID.ShowGameVfx, OnVfx);
             var hero = game.Hero(1);
             var crate = game.Entities.GetEntities().OfType<LevelCrateProp>().First(c => c.Transform.Position == new Vector3(-4, 0, 0));
+            Assert.True(crate.Model.transform.localRotation == Quaternion.Euler(0, 45, 0));
             var shooter = game.Hero(2);
             Place(shooter, -4, 3f);
             shooter.Attack(Vector3.back, false);

@@ -169,6 +169,20 @@ namespace ArenaMode.Tests
         }
 
         [Fact]
+        public void Buck2StunBeforeTheCastFrameCancelsTheLeap()
+        {
+            var game = Match("Buck", "Fox");
+            var buck = Place(game, 1, -2f);
+            var fox = Place(game, 2, 2.5f);
+            buck.CastSpell(1, Right, false);
+            game.Tick(0.05f);
+            ArenaNetworkEventManager.coreGameplay.PostEvent(CoreGameplayEventID.EntityTakeBuff, new TakeBuffData(fox, buck, "Bufeno_Stun"));
+            game.Tick(1f);
+            Assert.Equal(-2f, buck.Transform.Position.x, 1);
+            Assert.False(Hurt(fox));
+        }
+
+        [Fact]
         public void Buck3KnivesHitFirstUnit()
         {
             var game = Match("Buck", "Fox", "Bufeno");
@@ -177,7 +191,10 @@ namespace ArenaMode.Tests
             var second = Place(game, 3, 2.5f);
             buck.CastSpell(2, Right, false);
             game.Tick(0.2f);
-            Assert.Equal(3, Object.FindObjectsOfType<BaseWeaponBullet>().Length);
+            var knives = Object.FindObjectsOfType<BaseWeaponBullet>();
+            Assert.Equal(3, knives.Length);
+            Assert.Equal(0f, knives.Sum(knife => knife.Transform.FaceDirection.z), 3); // -15, 0 and 15 degrees about the aim
+            Assert.True(knives[0].Model.transform.localRotation == Quaternion.Euler(90, 0, 0));
             game.Tick(0.8f);
             Assert.True(Hurt(first));
             Assert.False(Hurt(second));

@@ -143,6 +143,8 @@ namespace ArenaMode.Tests
             Assert.Equal("Defeat Top 2", Text(Windows, "EndGameWindow/Result") + " " + Text(Windows, "EndGameWindow/Position"));
             var holder = Windows.Find("EndGameWindow/Character/Holder");
             Assert.Equal("1 Hero(Clone) Weapon(Clone)", $"{holder.childCount} {holder.GetChild(0).name} {holder.GetChild(0).Find("WeaponBone").GetChild(0).name}");
+            Assert.NotNull(holder.GetChild(0).GetComponent<Animator>().runtimeAnimatorController);
+            Assert.Null(Resources.Load<GameObject>("Models/Characters/Hero").GetComponent<Animator>().runtimeAnimatorController); // the model asset stays as it is
             Assert.False(window.gameObject.activeSelf);
         }
 

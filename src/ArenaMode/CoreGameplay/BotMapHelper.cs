@@ -15,7 +15,9 @@ namespace ArenaMode.CoreGameplay {
         }
 
         protected void OnDestroy() {
-            Instance = null;
+            if (Instance == this) {
+                Instance = null;
+            }
         }
 
         public virtual Vector3 GetCrateAttackPosition(Vector3 cratePosition, Vector3 actorPosition, float radius) {

@@ -88,6 +88,10 @@ namespace ArenaMode.CoreGameplay {
         private void OnHeroStatusChanged() { }
 
         private void OnHeroStatChanged() {
+            if (agent == null) {
+                return;
+            }
+
             var moveSpeed = this.ControllingCharacter.Stats.GetStatTotal(CharacterStatType.MoveSpeed);
             this.agent.maxSpeed = moveSpeed;
             this.agent.rotationSpeed = 360f;

@@ -37,7 +37,7 @@ namespace ArenaMode.CoreGameplay
             RaiseTakeBuffEvent(new TakeBuffData(SpellOwner, SpellOwner, buckSkill1Data.buffEffectId));
             if (IsServer)
             {
-                ClientRpcRaiseApplySelfBuff(TimeUtil.ToTimestampSeconds(DateTime.UtcNow));
+                ClientRpcRaiseApplySelfBuff((long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds);
             }
         }
 
@@ -47,7 +47,7 @@ namespace ArenaMode.CoreGameplay
             var buffData = AContentProvider.Instance.GetBuffData(buckSkill1Data.buffEffectId);
             if (buffData == null) return;
             var duration = buffData.Duration;
-            var buffTimestamp = (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - serverTime) * 1000;
+            var buffTimestamp = (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds - serverTime;
             onSelfBuffDurationUpdate?.Invoke((duration - buffTimestamp) / 1000f, duration / 1000f);
         }
     }

@@ -244,7 +244,9 @@ namespace ArenaMode.CoreGameplay
                 case BaseSpellState.Casting:
                     if (!castFrameTriggered)
                     {
-                        FinishCast();
+                        CheckAndUnlockCastMovement();
+                        CheckAndUnlockCastRotation();
+                        ChangeState((int)BaseSpellState.Cooldown);
                         return;
                     }
 

@@ -145,7 +145,7 @@ namespace ArenaMode.CoreGameplay
         
         protected float CalculateRecoil(int index)
         {
-            return index * buckSkill3Data.recoil / buckSkill3Data.numberOfKnives -
+            return buckSkill3Data.numberOfKnives == 1 ? 0 : index * buckSkill3Data.recoil / (buckSkill3Data.numberOfKnives - 1) -
                    buckSkill3Data.recoil / 2;
         }
 

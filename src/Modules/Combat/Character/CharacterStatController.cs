@@ -35,19 +35,22 @@ namespace ArenaMode
             stats[type] = new CharacterStat(calculatingType, baseValue, min, max);
             if (IsServer)
             {
-                ObserversRpcSyncStat(type, stats[type]);
+                ObserversRpcSyncStats(stats);
             }
         }
 
         [ObserversRpc(BufferLast = true)]
-        private void ObserversRpcSyncStat(CharacterStatType type, CharacterStat stat)
+        private void ObserversRpcSyncStats(Dictionary<CharacterStatType, CharacterStat> syncStats)
         {
             if (IsServer)
             {
                 return;
             }
 
-            stats[type] = stat;
+            foreach (var stat in syncStats)
+            {
+                stats[stat.Key] = stat.Value;
+            }
             RaiseOnStatsChanged();
         }
 
@@ -109,7 +112,7 @@ namespace ArenaMode
 
             if (IsServer)
             {
-                ObserversRpcSyncStat(modifier.statType, stat);
+                ObserversRpcSyncStats(stats);
             }
         }
     }

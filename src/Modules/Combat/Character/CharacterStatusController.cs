@@ -17,7 +17,7 @@ namespace ArenaMode
                 var allowedByDefault = type >= CharacterStatusType.CanBeStun;
                 status.SetBaseValue(allowedByDefault, allowedByDefault ? CharacterStatusLogic.And : CharacterStatusLogic.Or);
                 statuses[type] = status;
-                SyncStatus(type);
+                SyncStatuses();
             }
             RaiseStatusChangedEvent();
         }
@@ -77,26 +77,29 @@ namespace ArenaMode
             {
                 status.RemoveModifier(modifier.value);
             }
-            SyncStatus(modifier.statusType);
+            SyncStatuses();
         }
 
-        private void SyncStatus(CharacterStatusType type)
+        private void SyncStatuses()
         {
             if (IsServer)
             {
-                ObserversRpcSyncStatus(type, statuses[type]);
+                ObserversRpcSyncStatuses(statuses);
             }
         }
 
         [ObserversRpc(BufferLast = true)]
-        private void ObserversRpcSyncStatus(CharacterStatusType type, CharacterStatus status)
+        private void ObserversRpcSyncStatuses(Dictionary<CharacterStatusType, CharacterStatus> syncStatuses)
         {
             if (IsServer)
             {
                 return;
             }
 
-            statuses[type] = status;
+            foreach (var status in syncStatuses)
+            {
+                statuses[status.Key] = status.Value;
+            }
             RaiseStatusChangedEvent();
         }
     }

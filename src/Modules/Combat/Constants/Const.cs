@@ -78,8 +78,8 @@ namespace ArenaMode
             public const float PERCENT_HP_GEN_MAX = 9999;
             public const float PERCENT_HP_GEN_MIN = 0;
 
-            public const float LIFE_STEAL_MAX = 0;
-            public const float LIFE_STEAL_MIN = 3;
+            public const float LIFE_STEAL_MAX = 3;
+            public const float LIFE_STEAL_MIN = 0;
 
             public const float RELOAD_SPEED_MAX = 2;
             public const float RELOAD_SPEED_MIN = 0.1f;

@@ -44,7 +44,7 @@ namespace ArenaMode.CoreGameplay
 
         protected float CalculateRecoil(int index, int numberOfKnives, float recoil)
         {
-            return index * recoil / numberOfKnives - recoil / 2;
+            return numberOfKnives == 1 ? 0 : index * recoil / (numberOfKnives - 1) - recoil / 2;
         }
 
         public override void SetDirection (Vector3 direction)

@@ -159,6 +159,7 @@ namespace ArenaMode
             }
             catch (System.Exception e)
             {
+                beingLoadReferences.Remove(referenceConfig);
                 throw e;
             }
         }

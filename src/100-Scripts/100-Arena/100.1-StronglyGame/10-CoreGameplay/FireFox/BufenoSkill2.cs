@@ -41,7 +41,7 @@ namespace ArenaMode.CoreGameplay
             RaiseTakeBuffEvent(new TakeBuffData(SpellOwner, SpellOwner, bufenoSkill2Data.shieldBuffId, null));
             if (IsServer)
             {
-                ClientRpcRaiseApplySelfBuff(TimeUtil.ToTimestampSeconds(DateTime.UtcNow));
+                ClientRpcRaiseApplySelfBuff((long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds);
             }
         }
 
@@ -51,7 +51,7 @@ namespace ArenaMode.CoreGameplay
             var buffData = AContentProvider.Instance.GetBuffData(bufenoSkill2Data.shieldBuffId);
             if (buffData == null) return;
             var duration = buffData.Duration;
-            var buffTimestamp = (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - serverTime) * 1000;
+            var buffTimestamp = (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds - serverTime;
             onSelfBuffDurationUpdate?.Invoke((duration - buffTimestamp) / 1000f, duration / 1000f);
         }
 

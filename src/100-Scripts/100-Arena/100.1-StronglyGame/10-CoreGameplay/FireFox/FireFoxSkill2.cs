@@ -101,7 +101,7 @@ namespace ArenaMode.CoreGameplay
             if (IsServer)
             {
                 // Inform the client of the time remaining because it is intentionally delayed or took too long to load
-                ClientRpcRaiseApplySelfBuff(TimeUtil.ToTimestampSeconds(DateTime.UtcNow));
+                ClientRpcRaiseApplySelfBuff((long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds);
             }
         }
 
@@ -111,7 +111,7 @@ namespace ArenaMode.CoreGameplay
             var buffData = AContentProvider.Instance.GetBuffData(foxSkill2Data.bonusBuffId);
             if (buffData == null) return;
             var duration = buffData.Duration;
-            var buffTimestamp = (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - serverTime) * 1000;
+            var buffTimestamp = (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds - serverTime;
             onSelfBuffDurationUpdate?.Invoke((duration - buffTimestamp) / 1000f, duration / 1000f);
         }
 

@@ -48,6 +48,10 @@ namespace ArenaMode.SolePvpGameplay
         protected override void OnDisabled()
         {
             base.OnDisabled();
+            if (controllingHero != null)
+            {
+                controllingHero.onUnitTakeDamage -= OnControllingHeroTakeDamage;
+            }
             ArenaNetworkEventManager.soleSurvivalGameplay.RemoveListener(PvpGameplayEventID.UIPetoAliveCountUpdate, OnPetoAliveUpdate);
             ArenaNetworkEventManager.soleSurvivalGameplay.RemoveListener(PvpGameplayEventID.UIShowKillLog, OnShowKillLog);
         }

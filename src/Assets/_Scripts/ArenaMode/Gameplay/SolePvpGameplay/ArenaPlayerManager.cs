@@ -4,11 +4,15 @@ using System.Linq;
 using Cysharp.Threading.Tasks;
 using FishNet.Connection;
 using FishNet.Object;
+using UnityEngine;
 
 namespace ArenaMode.SolePvpGameplay
 {
     public class ArenaPlayerManager : NetworkBehaviour
     {
+        // A listed player that leaves before it spawns on this client is waited for this long at most
+        private const float SyncWaitSeconds = 5f;
+
         private Action onSyncDone;
 
         public IEnumerable<ArenaNetworkPlayer> GetCurrentPlayers()
@@ -31,8 +35,9 @@ namespace ArenaMode.SolePvpGameplay
         [TargetRpc]
         private async void TargetRpcSyncData(NetworkConnection connection, List<int> playerIds)
         {
-            // Wait until every player the server knows is spawned on this client
-            await UniTask.WaitUntil(() => playerIds.All(id => GetCurrentPlayers().Any(player => player.PlayerID == id)));
+            // Wait until every player the server knows is spawned on this client, or the wait runs out
+            var waitEnd = Time.time + SyncWaitSeconds;
+            await UniTask.WaitUntil(() => Time.time >= waitEnd || playerIds.All(id => GetCurrentPlayers().Any(player => player.PlayerID == id)));
             var callback = onSyncDone;
             onSyncDone = null;
             callback?.Invoke();

@@ -318,7 +318,7 @@ namespace ArenaMode.CoreGameplay
 
         protected Vector3 GetProjectileOffsetPosition(Vector3 direction, Vector3 offSet)
         {
-            var orthogonal = Vector3.Cross(direction, Vector3.up);
+            var orthogonal = Vector3.Cross(direction, Vector3.up).normalized;
             return offSet.x * orthogonal + offSet.y * Vector3.up + offSet.z * direction.normalized;
         }
 

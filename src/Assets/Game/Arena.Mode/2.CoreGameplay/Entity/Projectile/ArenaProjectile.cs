@@ -75,7 +75,7 @@ namespace ArenaMode.CoreGameplay
 
                 var modelClone = Instantiate(model, transform.position, transform.rotation);
                 modelClone.transform.SetParent(graphicHolder);
-                modelClone.transform.SetLocalPositionAndRotation(graphicPositionOffset, Quaternion.identity);
+                modelClone.transform.SetLocalPositionAndRotation(graphicPositionOffset, graphicRotationOffset);
                 modelClone.SetActive(false);
 
                 RuntimeAnimatorController animatorData = null;

@@ -85,7 +85,7 @@ namespace ArenaMode.CoreGameplay
 
         public string ID => name;
 
-        public string Name => name;
+        public string Name => spellName;
 
         public string Description => description;
 

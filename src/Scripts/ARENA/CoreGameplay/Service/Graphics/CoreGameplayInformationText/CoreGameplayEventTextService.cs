@@ -37,7 +37,7 @@ namespace ArenaMode.CoreGameplay
         protected void Start()
         {
             textPool = new ObjectPool<WorldEventText>(CreateText, OnGetText, OnReleaseText, OnDestroyText,
-                        true, 100, 200);
+                        true, defaultTextCount, maxTextCount);
         }
 
         protected virtual void OnShowDamageText(object obj)
@@ -102,6 +102,7 @@ namespace ArenaMode.CoreGameplay
 
         private void OnDestroyText(WorldEventText text)
         {
+            Destroy(text.gameObject);
         }
         #endregion
     }

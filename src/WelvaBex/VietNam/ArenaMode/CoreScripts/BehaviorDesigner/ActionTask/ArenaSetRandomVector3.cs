@@ -14,15 +14,15 @@ namespace ArenaMode.CoreGameplay
         
         public override TaskStatus OnUpdate()
         {
-            var x = Mathf.CeilToInt(Random.Range(minValue.Value.x, maxValue.Value.x));
-            var y = Mathf.CeilToInt(Random.Range(minValue.Value.y, maxValue.Value.y));
-            var z = Mathf.CeilToInt(Random.Range(minValue.Value.z, maxValue.Value.z));
-            var randomPosition = new Vector3(x, y, z);
+            var x = Random.Range(minValue.Value.x, maxValue.Value.x);
+            var y = Random.Range(minValue.Value.y, maxValue.Value.y);
+            var z = Random.Range(minValue.Value.z, maxValue.Value.z);
+            var randomPosition = useIntValue.Value ? new Vector3(Mathf.CeilToInt(x), Mathf.CeilToInt(y), Mathf.CeilToInt(z)) : new Vector3(x, y, z);
 
             var resultPosition = BotMapHelper.Instance.GetWalkablePosition(randomPosition);
             storeValue.SetValue(resultPosition ?? randomPosition);
             
-            return base.OnUpdate();
+            return TaskStatus.Success;
         }
     }
 }

@@ -302,7 +302,7 @@ namespace ArenaMode.CoreGameplay
             }
 
             InterruptCastingSpell(spell);
-            spell.Execute(selectDirection);
+            spell.Execute(selectDirection, useAutoTarget && selectDirection.sqrMagnitude == 0 ? FindAutoTarget(spell) : null);
         }
 
         private void InterruptCastingSpell(IArenaSpell except)

@@ -94,7 +94,7 @@ namespace ArenaMode.CoreGameplay
 
             if(IsServer)
             {
-                ClientRpcAttachToTarget(target);
+                ClientRpcAttachToTarget(target, initAttachDirection);
             }
         }
 
@@ -108,9 +108,10 @@ namespace ArenaMode.CoreGameplay
         }
 
         [ObserversRpc]
-        void ClientRpcAttachToTarget(ArenaEntity target)
+        void ClientRpcAttachToTarget(ArenaEntity target, Vector3 attachDirection)
         {
             currentState = HeadState.Attaching;
+            initAttachDirection = attachDirection;
             DoAttachToTarget(target);
         }
     }

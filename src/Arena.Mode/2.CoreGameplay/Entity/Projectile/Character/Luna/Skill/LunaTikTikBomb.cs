@@ -46,7 +46,7 @@ namespace ArenaMode.CoreGameplay
         void FlyUpdate(float delta)
         {
             animationTime += delta * CurrentSpeed / 1000f;
-            animationTime %= calculateMaxHeight;
+            animationTime = Mathf.Min(animationTime, 1f);
 
             // Calculate new position using the Parabola method
             SetPosition(MathParabola.Parabola(initPosition, targetPosition, calculateMaxHeight, animationTime));

@@ -23,7 +23,7 @@ namespace ArenaMode.CoreGameplay
         public override TaskStatus OnUpdate()
         {
             FindTarget();
-            return base.OnUpdate();
+            return TaskStatus.Success;
         }
 
         protected virtual void FindTarget()

@@ -128,7 +128,7 @@ namespace ArenaMode.CoreGameplay
             castingCover.gameObject.SetActive(false);
             textCooldown.text = ((int) (Spell.CurrentCoolDown / 1000f)).ToString();
             cooldownCover.fillAmount = (float) Spell.CurrentCoolDown / Spell.GetCooldown();
-            ChangeToCooldown(Spell.GetCooldown()/1000f, Spell.GetCooldown()/1000f);
+            ChangeToCooldown(Spell.CurrentCoolDown/1000f, Spell.GetCooldown()/1000f);
             cooldownCover.gameObject.SetActive(true);
         }
 

@@ -63,14 +63,17 @@ namespace ArenaMode.SolePvpGameplay
             }
 
             var animator = await ResourceLoader.LoadAnimator(animatorCode);
-            characterModel.TryGetComponent<Animator>(out var characterAnimator);
+            currentCharacter.TryGetComponent<Animator>(out var characterAnimator);
 
             if (animator != null && characterAnimator == null)
             {
-                characterAnimator = characterModel.AddComponent<Animator>();
+                characterAnimator = currentCharacter.AddComponent<Animator>();
             }
 
-            characterAnimator.runtimeAnimatorController = animator;
+            if (characterAnimator != null)
+            {
+                characterAnimator.runtimeAnimatorController = animator;
+            }
 
             //Weapon
             var weaponModel = await ResourceLoader.LoadEquipmentModel(equipmentData.GraphicCode);

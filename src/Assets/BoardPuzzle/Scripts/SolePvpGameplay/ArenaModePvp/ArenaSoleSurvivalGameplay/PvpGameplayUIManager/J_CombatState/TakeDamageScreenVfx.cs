@@ -15,6 +15,7 @@ namespace ArenaMode.SolePvpGameplay
 
         public void Trigger()
         {
+            tweenShow?.Kill();
             tweenShow = DOTween.Sequence();
             tweenShow.Append(imageHit.DOFade(1, 0.05f));
             tweenShow.Append(imageHit.DOFade(0, visibleTime));

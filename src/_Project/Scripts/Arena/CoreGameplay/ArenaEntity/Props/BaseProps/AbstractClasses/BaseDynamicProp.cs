@@ -126,7 +126,7 @@ namespace ArenaMode.CoreGameplay
                 
                 var newModel = Instantiate(modelPrefab, graphicHolder);
                 
-                newModel.transform.SetLocalPositionAndRotation(graphicPositionOffset, Quaternion.identity);
+                newModel.transform.SetLocalPositionAndRotation(graphicPositionOffset, graphicRotationOffset);
                 
                 newModel.TryGetComponent(out Animator modelAnimator);
 
