@@ -27,16 +27,16 @@ namespace ArenaMode
             // HEALING_MODIFY_MIN (1.5) would amplify every heal, so the bonus starts at 0.
             SetStat(CharacterStatType.HealingModify, StatCalculatingType.Rate, statData.HealingModify, 0, StatConst.HEALING_MODIFY_MAX);
             SetStat(CharacterStatType.TurnSpeed, StatCalculatingType.Normal, statData.TurnSpeed, StatConst.TURN_SPEED_MIN, StatConst.TURN_SPEED_MAX);
+            if (IsServer)
+            {
+                ObserversRpcSyncStats(stats);
+            }
             RaiseOnStatsChanged();
         }
 
         private void SetStat(CharacterStatType type, StatCalculatingType calculatingType, float baseValue, float min, float max)
         {
             stats[type] = new CharacterStat(calculatingType, baseValue, min, max);
-            if (IsServer)
-            {
-                ObserversRpcSyncStats(stats);
-            }
         }
 
         [ObserversRpc(BufferLast = true)]

@@ -17,8 +17,8 @@ namespace ArenaMode
                 var allowedByDefault = type >= CharacterStatusType.CanBeStun;
                 status.SetBaseValue(allowedByDefault, allowedByDefault ? CharacterStatusLogic.And : CharacterStatusLogic.Or);
                 statuses[type] = status;
-                SyncStatuses();
             }
+            SyncStatuses();
             RaiseStatusChangedEvent();
         }
 
