@@ -12,8 +12,8 @@ namespace ArenaMode
         void EnterBush();
         void ExitBush();
         void TemporaryRevealedAll(float time);
-        void AddEntityCanSee(int userId);
-        void RemoveEntityCanSee(int userId);
+        void AddEntityCanSee(int entityId);
+        void RemoveEntityCanSee(int entityId);
         void SyncVision();
         bool CanBeSeen(IArenaEntity arenaEntity);
         void Disable();
