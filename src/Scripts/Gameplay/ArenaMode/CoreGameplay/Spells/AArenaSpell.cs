@@ -63,7 +63,7 @@ namespace ArenaMode.CoreGameplay
 
         protected virtual void ServerSyncData(FishNet.Connection.NetworkConnection connection)
         {
-            TargetRpcSyncData(connection, CreateArenaSpellData());
+            TargetRpcSyncData(connection, CreateArenaSpellSyncData());
         }
 
         [TargetRpc]
@@ -113,7 +113,7 @@ namespace ArenaMode.CoreGameplay
             spellIndicator.Hide();
         }
 
-        protected BaseArenaSpellSyncData CreateArenaSpellData()
+        protected BaseArenaSpellSyncData CreateArenaSpellSyncData()
         {
             return new BaseArenaSpellSyncData
             {

@@ -38,8 +38,8 @@ namespace ArenaMode.CoreGameplay
 
             if (!vfxData.UseNetwork && IsServer)
             {
-                var serverTimeDifferent = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
-                ClientRpcShowVfxData(data, serverTimeDifferent);
+                var serverTimestamp = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
+                ClientRpcShowVfxData(data, serverTimestamp);
                 return;
             }
             
@@ -47,7 +47,7 @@ namespace ArenaMode.CoreGameplay
         }
 
         [ObserversRpc]
-        private void ClientRpcShowVfxData(ShowVfxData showVfxData, long serverTimeDifferent)
+        private void ClientRpcShowVfxData(ShowVfxData showVfxData, long serverTimestamp)
         {
             var vfxData = AContentProvider.Instance.GetVfxData(showVfxData.vfxId);
             DoShowVfx(showVfxData, vfxData);
