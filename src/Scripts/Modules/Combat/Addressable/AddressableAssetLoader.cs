@@ -155,7 +155,7 @@ namespace ArenaMode
                 var model = await referenceConfig.LoadAssetAsync<GameObject>();
                 cached.Add(path, model);
 
-                return model as GameObject;
+                return model;
             }
             catch (System.Exception e)
             {

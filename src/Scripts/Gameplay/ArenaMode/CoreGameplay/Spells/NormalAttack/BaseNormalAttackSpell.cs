@@ -228,7 +228,7 @@ namespace ArenaMode.CoreGameplay
             hitEntity = null;
             projectile = null;
             return collider.TryGetComponent(out IEntityColliderDetector entityColliderDetector) && entityColliderDetector.GetActor() != null
-                && entityColliderDetector.GetActor().TryGetComponent(out hitEntity) && hitEntity != (IArenaEntity)SpellOwner
+                && entityColliderDetector.GetActor().TryGetComponent(out hitEntity) && hitEntity != SpellOwner
                 && collisionDetector.GetActor().TryGetComponent(out projectile);
         }
 

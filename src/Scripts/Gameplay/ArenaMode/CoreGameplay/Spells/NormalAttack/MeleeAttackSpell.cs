@@ -59,7 +59,7 @@ namespace ArenaMode.CoreGameplay
             return OverlapsCone(SpellOwner.Transform.Position, meleeSpellData.AoeRadius / 1000f, selectedDirection,
                     meleeSpellData.AoeAngle / 2f)
                 .Distinct()
-                .Where(entity => entity != (IArenaEntity)SpellOwner && ValidateTarget(entity))
+                .Where(entity => entity != SpellOwner && ValidateTarget(entity))
                 .ToList();
         }
 
