@@ -51,7 +51,7 @@ namespace ArenaMode.CoreGameplay
         {
             hitEntities.Clear();
             BeginDash();
-            sync___set_value_currentChannelTime(0, true);
+            currentChannelTime = 0;
             CheckAndLockChannelMovement();
             CheckAndLockChannelRotation();
             PlayChannelAnimation();

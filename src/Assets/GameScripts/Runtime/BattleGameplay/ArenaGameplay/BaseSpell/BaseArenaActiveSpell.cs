@@ -21,11 +21,6 @@ namespace ArenaMode.CoreGameplay
         public override int CurrentCoolDown => currentCooldown;
         public override int CurrentChannelTime => currentChannelTime;
 
-        public void sync___set_value_currentChannelTime(int value, bool asServer)
-        {
-            currentChannelTime = value;
-        }
-
         public override bool CanCast()
         {
             return SpellData != null && currentState == (int)BaseSpellState.Idle;
@@ -168,7 +163,7 @@ namespace ArenaMode.CoreGameplay
 
         protected virtual void ChangeToChanneling()
         {
-            sync___set_value_currentChannelTime(0, true);
+            currentChannelTime = 0;
             CheckAndLockChannelMovement();
             CheckAndLockChannelRotation();
             PlayChannelAnimation();
@@ -176,7 +171,7 @@ namespace ArenaMode.CoreGameplay
 
         protected virtual void ChannelingUpdate(float delta)
         {
-            sync___set_value_currentChannelTime((int)Mathf.Min(currentChannelTime + delta * 1000f, channelDuration), true);
+            currentChannelTime = (int)Mathf.Min(currentChannelTime + delta * 1000f, channelDuration);
             if (currentChannelTime >= channelDuration)
             {
                 FinishChannel();

@@ -70,7 +70,7 @@ namespace ArenaMode.CoreGameplay
             };
             SpellOwner.AddStatModifiers(statModifiers);
             addedBonusDuration = 0;
-            sync___set_value_currentChannelTime(0, true);
+            currentChannelTime = 0;
             SetAffecting(true);
             if (SpellOwner.CastingSpell == (IArenaSpell)this)
             {
