@@ -19,9 +19,9 @@ namespace ArenaMode.CoreGameplay
 
             if (inputDirection.sqrMagnitude == 0 && inputTarget != null)
             {
-                var sqrDistanceToTarget = inputTarget.Transform.Position - SpellOwner.Transform.Position;
-                inputDirection = sqrDistanceToTarget.normalized;
-                if (sqrDistanceToTarget.sqrMagnitude > Mathf.Pow(foxSkill3Data.CastRange, 2))
+                var directionToTarget = inputTarget.Transform.Position - SpellOwner.Transform.Position;
+                inputDirection = directionToTarget.normalized;
+                if (directionToTarget.sqrMagnitude > Mathf.Pow(foxSkill3Data.CastRange, 2))
                 {
                     selectedPosition = SpellOwner.Transform.Position + inputDirection.normalized * SpellData.CastRange;
                 }

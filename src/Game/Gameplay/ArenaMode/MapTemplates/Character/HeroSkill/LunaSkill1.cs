@@ -88,9 +88,9 @@ namespace ArenaMode.CoreGameplay
             projectile.onDie += OnProjectileDie;
             projectile.Initialize(launchPosition, launchRotation);
 
-            if (projectile is ParabolaProjectile protein)
+            if (projectile is ParabolaProjectile parabolaProjectile)
             {
-                protein.SetTargetPosition(spellExecuteData.selectPosition);
+                parabolaProjectile.SetTargetPosition(spellExecuteData.selectPosition);
             }
 
             projectile.SetCurrentLifeTime(-1);

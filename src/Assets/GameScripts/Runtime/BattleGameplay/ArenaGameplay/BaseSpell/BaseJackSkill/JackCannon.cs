@@ -90,8 +90,8 @@ namespace ArenaMode.CoreGameplay {
 
 		private void UpdateMoveHeadToBody(float delta) {
 			this.moveHeadToBodyTime = (int)Mathf.Min(this.moveHeadToBodyTime + delta * 1000, this.jackSkill2Data.goToNeckDuration);
-			var i = (float)this.moveHeadToBodyTime / this.jackSkill2Data.goToNeckDuration;
-			this.jackHead.SetPosition(Vector3.Lerp(this.jackHead.Transform.Position, this.SpellOwner.Transform.Position, i));
+			var progress = (float)this.moveHeadToBodyTime / this.jackSkill2Data.goToNeckDuration;
+			this.jackHead.SetPosition(Vector3.Lerp(this.jackHead.Transform.Position, this.SpellOwner.Transform.Position, progress));
 			this.jackHead.SetRotation(this.SpellOwner.Transform.Rotation);
 
 			if (this.moveHeadToBodyTime == this.jackSkill2Data.goToNeckDuration) {
