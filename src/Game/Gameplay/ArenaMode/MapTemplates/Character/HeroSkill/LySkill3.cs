@@ -83,7 +83,7 @@ namespace ArenaMode.CoreGameplay
         private void OnCharacterDie(object obj)
         {
             var data = (CharacterDieData)obj;
-            if (!IsAffecting || data.suspect != (IArenaEntity)SpellOwner || data.victim == (IArenaEntity)SpellOwner || !(data.victim is IArenaHero))
+            if (!IsAffecting || data.suspect != SpellOwner || data.victim == SpellOwner || !(data.victim is IArenaHero))
             {
                 return;
             }

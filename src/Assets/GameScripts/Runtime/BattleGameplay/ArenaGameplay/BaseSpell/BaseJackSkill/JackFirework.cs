@@ -157,7 +157,7 @@ namespace ArenaMode.CoreGameplay {
 		}
 
 		private void ShowMuzzleVfx(Vector3 position) {
-			this.RaiseShowVfx(new ShowVfxData(this.jackSkill3Data.muzzleVfxId, position, Quaternion.identity, (ArenaEntity)this.spellOwner));
+			this.RaiseShowVfx(new ShowVfxData(this.jackSkill3Data.muzzleVfxId, position, Quaternion.identity, this.spellOwner));
 		}
 
 		private void OnProjectileDie(IArenaProjectile projectile) {
