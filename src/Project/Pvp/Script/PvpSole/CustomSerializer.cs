@@ -17,14 +17,14 @@ namespace ArenaMode.SolePvpGameplay {
             writer.WriteInt32(size);
             if (value.players != null) {
                 foreach (var playerData in value.players) {
-                    WriteArenaPvpUserJoinData(writer, playerData);
+                    WriteMatchPlayerData(writer, playerData);
                 }
             }
 
             writer.WriteInt32(value.betting_rewards?.Count ?? 0);
             if (value.betting_rewards != null) {
-                foreach (var itf in value.betting_rewards) {
-                    writer.WriteInt32((int)(itf * 1000));
+                foreach (var bettingReward in value.betting_rewards) {
+                    writer.WriteInt32((int)(bettingReward * 1000));
                 }
             }
         }
@@ -38,7 +38,7 @@ namespace ArenaMode.SolePvpGameplay {
             var size = reader.ReadInt32();
             var players = new List<MatchPlayerData>();
             for (int i = 0; i < size; ++i) {
-                players.Add(ReadArenaPvpUserJoinData(reader));
+                players.Add(ReadMatchPlayerData(reader));
             }
             var bettingRewardsSize = reader.ReadInt32();
             var bettingRewards = new List<float>();
@@ -57,7 +57,7 @@ namespace ArenaMode.SolePvpGameplay {
             };
         }
 
-        public static void WriteArenaPvpUserJoinData(this Writer writer, MatchPlayerData value) {
+        public static void WriteMatchPlayerData(this Writer writer, MatchPlayerData value) {
             writer.WriteInt32(value.user_id);
             writer.WriteBoolean(value.bot);
             writer.WriteString(value.hero);
@@ -70,7 +70,7 @@ namespace ArenaMode.SolePvpGameplay {
             }
         }
 
-        public static MatchPlayerData ReadArenaPvpUserJoinData(this Reader reader) {
+        public static MatchPlayerData ReadMatchPlayerData(this Reader reader) {
             int userId = reader.ReadInt32();
             bool isBot = reader.ReadBoolean();
             string heroId = reader.ReadString();
