@@ -260,8 +260,8 @@ namespace ArenaMode.SolePvpGameplay
             }
             
             //Calculate time passed
-            var nowMs = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
-            var diffInSeconds = (nowMs - startTimeServer);
+            var nowSeconds = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
+            var diffInSeconds = (nowSeconds - startTimeServer);
             
             ShowStartWindow(localPlayer != null ? localPlayer.PlayerID : -1, gameData, currentStartCountdown - diffInSeconds);
         }
@@ -797,9 +797,9 @@ namespace ArenaMode.SolePvpGameplay
                 {
                     if (attackableEntity is IArenaAttackableEntity)
                     {
-                        if (attackableEntity.TryGetComponent<CharacterHpBarHandler>(out var hpBarHandler2))
+                        if (attackableEntity.TryGetComponent<CharacterHpBarHandler>(out var entityHpBarHandler))
                         {
-                            hpBarHandler2.SetColor(attackableEntity != localHero);
+                            entityHpBarHandler.SetColor(attackableEntity != localHero);
                         }
 
                         if (attackableEntity.TryGetComponent<ArenaCharacter>(out var character))
@@ -922,9 +922,9 @@ namespace ArenaMode.SolePvpGameplay
         
         protected virtual void SyncGameState(FishNet.Connection.NetworkConnection owner)
         {
-            var timeMs = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
+            var timeSeconds = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
             var remainPeto = GetRemainAlivePetos();
-            var data = new GameControllerSyncData((int)currentState, currentStartCountdown, timeMs, remainPeto.Count(), currentGameDuration, scoreData.playerPositions);
+            var data = new GameControllerSyncData((int)currentState, currentStartCountdown, timeSeconds, remainPeto.Count(), currentGameDuration, scoreData.playerPositions);
             TargetRpcSyncGameState(owner, data);
         }
         
@@ -943,8 +943,8 @@ namespace ArenaMode.SolePvpGameplay
             currentState = (GameState)data.currentState;
             
             //Adjust time
-            var timeMs = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
-            var diffInSeconds = timeMs - data.serverSyncTime;
+            var timeSeconds = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
+            var diffInSeconds = timeSeconds - data.serverSyncTime;
             currentGameDuration = data.currentGameDuration - (int) diffInSeconds;
             
             ArenaNetworkEventManager.soleSurvivalGameplay.PostEvent(PvpGameplayEventID.UIPetoAliveCountUpdate, data.remainAlivePeto);
