@@ -380,7 +380,7 @@ namespace ArenaMode.SolePvpGameplay
 
         private void StartWaitingForPlayers()
         {
-            waitForPlayersTime = 10;
+            waitForPlayersTime = Const.WAIT_FOR_PLAYER_CONNECT_TIME;
             currentState = GameState.WaitForPlayer;
             Debug.Log("start waiting for players");
             var connectPlayerCount = playerManager.GetCurrentPlayers().Count();
@@ -504,7 +504,7 @@ namespace ArenaMode.SolePvpGameplay
                 var potentialDamageLog = damageLogger.FilterLog(log =>
                 {
                     return log.target == characterDieData.victim && log.from is ArenaHero 
-                                                                 && (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - log.time) <= 3f;
+                                                                 && (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - log.time) <= Const.TAKE_DAMAGE_HISTORY_TIME;
                 });
 
                 if (potentialDamageLog != null && potentialDamageLog.Count() > 0)
