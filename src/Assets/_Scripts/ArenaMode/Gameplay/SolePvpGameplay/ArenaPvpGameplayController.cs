@@ -981,8 +981,7 @@ namespace ArenaMode.SolePvpGameplay
         public virtual PowerUpEntity CreatePowerUpEntity(string powerUpController, Vector3 position, Quaternion rotation)
         {
             var powerUpCreator = ArenaServiceLocator.GetService<PowerUpCreator>();
-            var powerUpEntity = powerUpCreator.CreatePowerUpEntity(powerUpController, position, rotation);
-            return powerUpEntity;
+            return powerUpCreator.CreatePowerUpEntity(powerUpController, position, rotation);
         }
         
         [Server]
