@@ -10,7 +10,7 @@ namespace ArenaMode.SolePvpGameplay {
     public class ArenaPvpMapController : NetworkBehaviour {
         [SerializeField] private MapObjectController mapObject;
         [SerializeField] private AstarPath astarPath;
-        private int currentSpawnPoints;
+        private int nextSpawnPointIndex;
         
         private void OnDestroy() {
             ArenaNetworkEventManager.coreGameplay.RemoveListener(CoreGameplayEventID.CharacterDie, OnCharacterDie);
@@ -54,10 +54,10 @@ namespace ArenaMode.SolePvpGameplay {
         }
         
         public Transform GetSpawnPoint() {
-            if (currentSpawnPoints >= mapObject.SpawnPoints.Length) {
-                currentSpawnPoints = 0;
+            if (nextSpawnPointIndex >= mapObject.SpawnPoints.Length) {
+                nextSpawnPointIndex = 0;
             }
-            return mapObject.SpawnPoints[currentSpawnPoints++];
+            return mapObject.SpawnPoints[nextSpawnPointIndex++];
         }
 
         public void InitializeLevel() {
