@@ -30,7 +30,7 @@ namespace ArenaMode.CoreGameplay
         {
             var character = BotScript.Supporter.ControllingCharacter;
 
-            var targetCrate = AGameController.Instance.FindNearestEntity(character.Transform.Position, entity =>
+            var target = AGameController.Instance.FindNearestEntity(character.Transform.Position, entity =>
             {
                 if (entity.IsRemoved) // is dead
                     return false;
@@ -60,7 +60,7 @@ namespace ArenaMode.CoreGameplay
                 return true;
             });
 
-            storeValue.SetValue(targetCrate?.GetContainer());
+            storeValue.SetValue(target?.GetContainer());
         }
 
         private bool RayCastCheck(Vector3 fromPosition, Vector3 targetPosition)

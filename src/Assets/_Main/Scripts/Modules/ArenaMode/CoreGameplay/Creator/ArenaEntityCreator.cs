@@ -38,12 +38,12 @@ namespace ArenaMode.CoreGameplay
         }
         public IDynamicMapProp CreateMapProp(string propController, Vector3 position, Quaternion rotation)
         {
-            string newPropHolder =
+            string newPropController =
                 string.IsNullOrEmpty(propController) ? "DefaultProp" : propController;
-            var res = FindMapProp(newPropHolder);
+            var res = FindMapProp(newPropController);
             if (res == null)
             {
-                throw new ArgumentNullException($"Cannot find map prop controller for [{newPropHolder}]");
+                throw new ArgumentNullException($"Cannot find map prop controller for [{newPropController}]");
             }
             
             var prop = GameObject.Instantiate(res, position, rotation);
@@ -67,9 +67,9 @@ namespace ArenaMode.CoreGameplay
                 throw new ArgumentNullException($"Cannot find projectile controller for [{newProjectileController}]");
             }
             
-            var character = GameObject.Instantiate(res, position, rotation);
-            InstanceFinder.ServerManager.Spawn(character.gameObject);
-            return character;
+            var projectile = GameObject.Instantiate(res, position, rotation);
+            InstanceFinder.ServerManager.Spawn(projectile.gameObject);
+            return projectile;
         }
     }
 }
