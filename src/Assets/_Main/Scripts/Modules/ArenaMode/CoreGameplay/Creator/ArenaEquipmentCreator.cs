@@ -22,8 +22,7 @@ namespace ArenaMode.CoreGameplay
                 throw new ArgumentNullException($"Cannot equipment controller for [{newEquipmentController}]");
             }
             
-            var createdArenaEquipment = GameObject.Instantiate(res, position, rotation);
-            return createdArenaEquipment;
+            return GameObject.Instantiate(res, position, rotation);
         }
     }
 }

@@ -27,8 +27,7 @@ namespace ArenaMode.CoreGameplay
                 throw new ArgumentException($"Cannot find controller object for [{indicatorController}]");
             }
 
-            var createdSpell = GameObject.Instantiate(res, Vector3.zero, Quaternion.identity);
-            return createdSpell;
+            return GameObject.Instantiate(res, Vector3.zero, Quaternion.identity);
         }
     }
 }
