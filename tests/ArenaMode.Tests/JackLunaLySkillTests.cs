@@ -10,7 +10,7 @@ using static ArenaMode.CharacterStatType;
 namespace ArenaMode.Tests
 {
     // Jack, Luna and Ly skills cast by CastSpell in a match; the caster faces +x at P, enemies (humans who never join) stand on that line.
-    public class SkillTests6
+    public class JackLunaLySkillTests
     {
         private static readonly Vector3 P = new Vector3(-4, 0, -10);
         private const int Cooldown = (int)BaseSpellState.Cooldown;

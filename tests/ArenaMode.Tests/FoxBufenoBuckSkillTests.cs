@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 namespace ArenaMode.Tests
 {
     // Fox, Bufeno and Buck skills cast through ArenaCharacter.CastSpell on heroes of a match; humans who never join stand still.
-    public class SkillTests5
+    public class FoxBufenoBuckSkillTests
     {
         private static readonly Vector3 Right = new Vector3(1, 0, 0);
 
