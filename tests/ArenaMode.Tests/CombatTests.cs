@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace ArenaMode.Tests
 {
-    // Part 4: normal attacks (J4) and combat rules (J11), on still heroes (humans who never join)
+    // Normal attacks and combat rules, on still heroes (humans who never join)
     public class CombatTests
     {
         private static TestGame Arena(params string[] heroes)

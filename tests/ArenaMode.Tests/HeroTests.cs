@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ArenaMode.Tests
 {
-    // Part 3: heroes made by the match's own creators (humans who never join stand still).
+    // Heroes made by the match's own creators (humans who never join stand still).
     public class HeroTests
     {
         private static TestGame StartPlaying(params string[] players)

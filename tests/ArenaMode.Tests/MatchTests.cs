@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace ArenaMode.Tests
 {
-    // Part 2: the start and the match (J1 run, J2 join, J12 death and victory, J21 content lookup)
+    // The start and the match: run, join, death and victory, content lookup
     public class MatchTests : IDisposable
     {
         private readonly List<string> logs = new List<string>();

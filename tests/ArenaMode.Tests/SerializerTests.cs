@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ArenaMode.Tests
 {
-    // J20: the game's own Write*/Read* pairs round-trip through the Writer and Reader.
+    // The game's own Write*/Read* pairs round-trip through the Writer and Reader.
     public class SerializerTests
     {
         private static Reader RoundTrip(System.Action<Writer> write)
