@@ -138,7 +138,7 @@ namespace ArenaMode.CoreGameplay
         protected override void ChannelingUpdate(float delta)
         {
             //update finish channel animation
-            if ((float)currentChannelTime / (float)channelDuration >=
+            if ((float)currentChannelTime / channelDuration >=
                 buckSkill2Data.finishAnimationPlayTime / 100f
                 && !finishChannelAnimationPlayed)
             {
@@ -180,7 +180,7 @@ namespace ArenaMode.CoreGameplay
         private void DashUpdate(float delta)
         {
             Vector3 newPos = Vector3.Lerp(initPosition, selectedPosition,
-                Mathf.Clamp01((float)currentChannelTime / (float)channelDuration));
+                Mathf.Clamp01((float)currentChannelTime / channelDuration));
             SpellOwner.SetPosition(newPos);
         }
 
