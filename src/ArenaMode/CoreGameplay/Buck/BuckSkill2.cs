@@ -131,7 +131,7 @@ namespace ArenaMode.CoreGameplay
             currentChannelTime = 0;
             dashDistance = Vector3.Magnitude(selectedPosition - initPosition);
             float dashRatio = dashDistance / SpellData.CastRange;
-            dashHeight = Mathf.Lerp((float)buckSkill2Data.minDashHeight, (float)buckSkill2Data.maxDashHeight,
+            dashHeight = Mathf.Lerp(buckSkill2Data.minDashHeight, buckSkill2Data.maxDashHeight,
                 dashRatio) / 1000f;
         }
 
