@@ -27,7 +27,7 @@ namespace ArenaMode.Host
 
             var matchFile = Path.GetFullPath(args[0]);
             ArenaViewModel.MatchFilePath = matchFile;
-            var match = FindMatch(JToken.Parse(File.ReadAllText(matchFile)), args.Length > 1 ? int.Parse(args[1]) : (int?)null);
+            var match = FindMatch(JToken.Parse(File.ReadAllText(matchFile)), args.Length > 1 ? int.Parse(args[1]) : null);
             if (match == null)
             {
                 Console.Error.WriteLine($"No match {(args.Length > 1 ? args[1] : "")} in {matchFile}");

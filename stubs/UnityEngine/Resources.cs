@@ -43,7 +43,7 @@ namespace UnityEngine
         {
             if (asset == null || type == null) return asset;
             if (type.IsInstanceOfType(asset)) return asset;
-            if (asset is GameObject go && (typeof(Component).IsAssignableFrom(type) || type.IsInterface)) return go.GetComponent(type) as Object;
+            if (asset is GameObject go && (typeof(Component).IsAssignableFrom(type) || type.IsInterface)) return go.GetComponent(type);
             return null;
         }
 
