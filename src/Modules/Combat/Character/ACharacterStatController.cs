@@ -13,7 +13,7 @@ namespace ArenaMode
 
         public abstract void AddStatModifier(CharacterStatModifier modifier);
 
-        public abstract void AddStatModifiers(System.Collections.Generic.IEnumerable<CharacterStatModifier> modifier);
+        public abstract void AddStatModifiers(System.Collections.Generic.IEnumerable<CharacterStatModifier> modifiers);
 
         public abstract float GetStatBaseValue(CharacterStatType type);
 
@@ -23,6 +23,6 @@ namespace ArenaMode
 
         public abstract void RemoveStatModifier(CharacterStatModifier modifier);
 
-        public abstract void RemoveStatModifiers(System.Collections.Generic.IEnumerable<CharacterStatModifier> modifier);
+        public abstract void RemoveStatModifiers(System.Collections.Generic.IEnumerable<CharacterStatModifier> modifiers);
     }
 }

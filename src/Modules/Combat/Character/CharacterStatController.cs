@@ -76,18 +76,18 @@ namespace ArenaMode
             RaiseOnStatsChanged();
         }
 
-        public override void AddStatModifiers(IEnumerable<CharacterStatModifier> modifier)
+        public override void AddStatModifiers(IEnumerable<CharacterStatModifier> modifiers)
         {
-            foreach (var statModifier in modifier)
+            foreach (var statModifier in modifiers)
             {
                 DoApplyModifier(statModifier, 1);
             }
             RaiseOnStatsChanged();
         }
 
-        public override void RemoveStatModifiers(IEnumerable<CharacterStatModifier> modifier)
+        public override void RemoveStatModifiers(IEnumerable<CharacterStatModifier> modifiers)
         {
-            foreach (var statModifier in modifier)
+            foreach (var statModifier in modifiers)
             {
                 DoApplyModifier(statModifier, -1);
             }

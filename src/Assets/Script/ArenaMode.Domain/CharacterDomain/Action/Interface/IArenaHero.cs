@@ -6,7 +6,7 @@ namespace ArenaMode
     {
         IEquipment EquippedWeapon { get; }
         IEquipmentData EquippedWeaponData { get; }
-        void InitializeHero(IEquipmentData equippedWeapon, IArenaCharacterData characterData, int skinId);
+        void InitializeHero(IEquipmentData equippedWeaponData, IArenaCharacterData characterData, int skinId);
         void SetMoving(Vector3 direction);
         void SetStopMoving();
         void SetAttacking(Vector3 direction);

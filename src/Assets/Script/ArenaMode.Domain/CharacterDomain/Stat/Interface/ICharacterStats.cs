@@ -9,8 +9,8 @@ namespace ArenaMode
         void Initialize(ICharacterBaseStatData statData);
         void AddStatModifier(CharacterStatModifier modifier);
         void RemoveStatModifier(CharacterStatModifier modifier);
-        void AddStatModifiers(IEnumerable<CharacterStatModifier> modifier);
-        void RemoveStatModifiers(IEnumerable<CharacterStatModifier> modifier);
+        void AddStatModifiers(IEnumerable<CharacterStatModifier> modifiers);
+        void RemoveStatModifiers(IEnumerable<CharacterStatModifier> modifiers);
         float GetStatTotal(CharacterStatType type);
         float GetStatBaseValue(CharacterStatType type);
     }

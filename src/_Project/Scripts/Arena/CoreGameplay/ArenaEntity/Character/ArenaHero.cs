@@ -17,9 +17,9 @@ namespace ArenaMode.CoreGameplay
         private Vector3 facingDirection;
         private IArenaEntity facingEntity;
 
-        public virtual void InitializeHero(IEquipmentData equippedWeapon, IArenaCharacterData characterData, int skinId)
+        public virtual void InitializeHero(IEquipmentData equippedWeaponData, IArenaCharacterData characterData, int skinId)
         {
-            EquippedWeaponData = equippedWeapon;
+            EquippedWeaponData = equippedWeaponData;
             InitializeCharacter(characterData, skinId);
             EquipWeapon();
         }
