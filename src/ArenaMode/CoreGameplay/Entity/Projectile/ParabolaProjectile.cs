@@ -7,7 +7,7 @@ namespace ArenaMode.CoreGameplay
     {
         [SerializeField] protected float maxHeight = 2;
 
-        protected float calculateMaxHeight;
+        protected float calculatedMaxHeight;
         protected float animationTime;
         protected Vector3 targetPosition;
 
@@ -19,7 +19,7 @@ namespace ArenaMode.CoreGameplay
         {
             base.Initialize(position, rotation);
             initPosition = position;
-            calculateMaxHeight = position.y + maxHeight;
+            calculatedMaxHeight = position.y + maxHeight;
         }
 
         public void SetTargetPosition(Vector3 position)
@@ -47,7 +47,7 @@ namespace ArenaMode.CoreGameplay
             maxAnimationTime = Vector3.Magnitude(targetPosition - initPosition) / (CurrentSpeed / 1000f);
             animationTime = Mathf.Min(animationTime + delta, maxAnimationTime);
 
-            SetPosition(MathParabola.Parabola(initPosition, targetPosition, calculateMaxHeight, animationTime / maxAnimationTime));
+            SetPosition(MathParabola.Parabola(initPosition, targetPosition, calculatedMaxHeight, animationTime / maxAnimationTime));
             if(animationTime == maxAnimationTime)
             {
                 SetRemoved();

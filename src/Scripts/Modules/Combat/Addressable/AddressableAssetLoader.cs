@@ -127,14 +127,14 @@ namespace ArenaMode
             }
         }
 
-        private async Task<GameObject> LoadModel(string path, AssetReference referenceConfig)
+        private async Task<GameObject> LoadModel(string path, AssetReference assetReference)
         {
             if (cached.ContainsKey(path))
             {
                 return cached[path];
             }
 
-            if (referenceConfig == null)
+            if (assetReference == null)
             {
                 Debug.LogError("There is no reference for <" + path + "> registered in config");
                 return null;
@@ -142,24 +142,24 @@ namespace ArenaMode
 
             try
             {
-                if (referenceConfig.Asset != null) return referenceConfig.Asset as GameObject;
+                if (assetReference.Asset != null) return assetReference.Asset as GameObject;
 
-                if (beingLoadReferences.Contains(referenceConfig))
+                if (beingLoadReferences.Contains(assetReference))
                 {
-                    await UniTask.WaitUntil(() => referenceConfig.IsDone);
-                    return referenceConfig.Asset as GameObject;
+                    await UniTask.WaitUntil(() => assetReference.IsDone);
+                    return assetReference.Asset as GameObject;
                 }
 
-                beingLoadReferences.Add(referenceConfig);
+                beingLoadReferences.Add(assetReference);
 
-                var model = await referenceConfig.LoadAssetAsync<GameObject>();
+                var model = await assetReference.LoadAssetAsync<GameObject>();
                 cached.Add(path, model);
 
                 return model;
             }
             catch (System.Exception e)
             {
-                beingLoadReferences.Remove(referenceConfig);
+                beingLoadReferences.Remove(assetReference);
                 throw e;
             }
         }

@@ -52,7 +52,7 @@ namespace ArenaMode.CoreGameplay
 
         private BushVisionDetector bushVisionDetector;
         private List<IArenaEntity> seeableEntities = new List<IArenaEntity>();
-        private List<Collider> stayingEntities = new List<Collider>();
+        private List<Collider> stayingColliders = new List<Collider>();
 
         private bool isLocalHeroOwner;
 
@@ -157,7 +157,7 @@ namespace ArenaMode.CoreGameplay
             }
 
             seeableEntities.Clear();
-            stayingEntities.Clear();
+            stayingColliders.Clear();
         }
 
         public void TemporaryRevealedAll(float time)
@@ -265,12 +265,12 @@ namespace ArenaMode.CoreGameplay
 
         private void OnVisionTriggerStay(Collider collider)
         {
-            if (stayingEntities.Contains(collider))
+            if (stayingColliders.Contains(collider))
             {
                 return;
             }
 
-            stayingEntities.Add(collider);
+            stayingColliders.Add(collider);
 
             if (IsServer)
             {
@@ -308,7 +308,7 @@ namespace ArenaMode.CoreGameplay
 
         private void OnVisionTriggerExit(Collider collider)
         {
-            stayingEntities.Remove(collider);
+            stayingColliders.Remove(collider);
             if (IsServer)
             {
                 if (!collider.TryGetComponent<IEntityColliderDetector>(out var colliderDetector))

@@ -49,7 +49,7 @@ namespace ArenaMode.CoreGameplay
             animationTime = Mathf.Min(animationTime, 1f);
 
             // Calculate new position using the Parabola method
-            SetPosition(MathParabola.Parabola(initPosition, targetPosition, calculateMaxHeight, animationTime));
+            SetPosition(MathParabola.Parabola(initPosition, targetPosition, calculatedMaxHeight, animationTime));
 
             // If the projectile is close enough to the target, wait for a command
             if (Vector3.SqrMagnitude(Transform.Position - targetPosition) < 0.01f)
