@@ -51,8 +51,8 @@ namespace ArenaMode.CoreGameplay
             var buffData = AContentProvider.Instance.GetBuffData(bufenoSkill2Data.shieldBuffId);
             if (buffData == null) return;
             var duration = buffData.Duration;
-            var buffTimestamp = (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds - serverTime;
-            onSelfBuffDurationUpdate?.Invoke((duration - buffTimestamp) / 1000f, duration / 1000f);
+            var elapsedMs = (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds - serverTime;
+            onSelfBuffDurationUpdate?.Invoke((duration - elapsedMs) / 1000f, duration / 1000f);
         }
 
         private void ApplyAoe(Vector3 position)

@@ -177,9 +177,9 @@ namespace ArenaMode.CoreGameplay {
 				return;
 			}
 
-			var distinctEnemies = overlappedEnemies.Where(entity => this.ValidateTarget(entity)).ToList();
+			var validEnemies = overlappedEnemies.Where(entity => this.ValidateTarget(entity)).ToList();
 			
-			foreach (var enemy in distinctEnemies) {
+			foreach (var enemy in validEnemies) {
 				if (enemy == null) {
 					continue;
 				}
