@@ -92,9 +92,9 @@ namespace ArenaMode.SolePvpGameplay
             for (int i = 0; i < panelCount; i++)
             {
                 var child = panelLayerHolder.GetChild(i);
-                if (child.TryGetComponent<IPanelController>(out var window))
+                if (child.TryGetComponent<IPanelController>(out var panel))
                 {
-                    uiFrame.RegisterPanel<IPanelController>(child.name, window);
+                    uiFrame.RegisterPanel<IPanelController>(child.name, panel);
                 }
 
                 child.gameObject.SetActive(false);
@@ -103,9 +103,9 @@ namespace ArenaMode.SolePvpGameplay
             for (int i = 0; i < priorityPanelCount; i++)
             {
                 var child = priorityPanelLayerHolder.GetChild(i);
-                if (child.TryGetComponent<IPanelController>(out var window))
+                if (child.TryGetComponent<IPanelController>(out var panel))
                 {
-                    uiFrame.RegisterPanel<IPanelController>(child.name, window);
+                    uiFrame.RegisterPanel<IPanelController>(child.name, panel);
                 }
 
                 child.gameObject.SetActive(false);

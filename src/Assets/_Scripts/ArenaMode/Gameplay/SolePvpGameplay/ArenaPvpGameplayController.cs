@@ -119,13 +119,13 @@ namespace ArenaMode.SolePvpGameplay
         [Server]
         private void ServerCharacterUpdate()
         {
-            var characters = entityManager.GetEntities();
+            var entities = entityManager.GetEntities();
 
-            for (var i = characters.Count - 1; i >= 0; i--)
+            for (var i = entities.Count - 1; i >= 0; i--)
             {
-                if (i < characters.Count)
+                if (i < entities.Count)
                 {
-                    var entity = characters[i];
+                    var entity = entities[i];
                     if (entity != null && entity.IsActivated && !entity.ShouldRemoved && !entity.IsRemoved)
                     {
                         entity.Refresh(Time.deltaTime);
@@ -394,20 +394,20 @@ namespace ArenaMode.SolePvpGameplay
         
         private void InitializeGameHeroes()
         {
-            foreach (var heroData in gameData.players)
+            foreach (var playerData in gameData.players)
             {
-                if (heroData == null)
+                if (playerData == null)
                 {
                     continue;
                 }
 
-                CreateUserHero(heroData);
+                CreateUserHero(playerData);
             }
         }
 
-        private void CreateUserHero(MatchPlayerData userHero)
+        private void CreateUserHero(MatchPlayerData playerData)
         {
-            var characterData = AContentProvider.Instance.GetCharacterData(userHero.hero);
+            var characterData = AContentProvider.Instance.GetCharacterData(playerData.hero);
             var spawnPoint = mapController.GetSpawnPoint();
             
             var entityCreator = ArenaServiceLocator.GetService<IEntityCreator>();
@@ -417,16 +417,16 @@ namespace ArenaMode.SolePvpGameplay
                 spawnPoint.rotation
             ) as ArenaHero;
             
-            entityManager.SetUserHero(userHero.user_id, newCharacter);
+            entityManager.SetUserHero(playerData.user_id, newCharacter);
 
-            var equipmentData = AContentProvider.Instance.GetEquipmentData(userHero.weapon);
-            newCharacter.InitializeHero(equipmentData, characterData, userHero.hero_skin);
+            var equipmentData = AContentProvider.Instance.GetEquipmentData(playerData.weapon);
+            newCharacter.InitializeHero(equipmentData, characterData, playerData.hero_skin);
             newCharacter.Initialize(spawnPoint.position, spawnPoint.rotation);
             newCharacter.SetTeam(ArenaTeam.Free);
-            newCharacter.SetName(userHero.GetName());
+            newCharacter.SetName(playerData.GetName());
             AddEntityToManager(newCharacter);
             
-            if (userHero.bot)
+            if (playerData.bot)
             {
                 CreateBotController(newCharacter, characterData.ID);
             }
@@ -501,15 +501,15 @@ namespace ArenaMode.SolePvpGameplay
             else
             {
                 //Retrieve log
-                var potentialDamageLog = damageLogger.FilterLog(log =>
+                var potentialDamageLogs = damageLogger.FilterLog(log =>
                 {
                     return log.target == characterDieData.victim && log.from is ArenaHero 
                                                                  && (TimeUtil.ToTimestampSeconds(DateTime.UtcNow) - log.time) <= Const.TAKE_DAMAGE_HISTORY_TIME;
                 });
 
-                if (potentialDamageLog != null && potentialDamageLog.Count() > 0)
+                if (potentialDamageLogs != null && potentialDamageLogs.Count() > 0)
                 {
-                    heroSuspect = potentialDamageLog.ToList()[0].from as ArenaHero;
+                    heroSuspect = potentialDamageLogs.ToList()[0].from as ArenaHero;
                 }
             }
 
@@ -624,25 +624,25 @@ namespace ArenaMode.SolePvpGameplay
                 return;
             }
             
-            MatchPlayerData userJoinData = null;
+            MatchPlayerData localPlayerData = null;
             foreach (var playerData in gameData.players)
             {
                 if (playerData.user_id == userId)
                 {
-                    userJoinData = playerData;
+                    localPlayerData = playerData;
                 }
             }
 
-            if (userJoinData == null)
+            if (localPlayerData == null)
             {
                 return;
             }
             
             ArenaEndGameWindowData properties = new ArenaEndGameWindowData
             {
-                characterId = userJoinData.hero,
-                characterSkinId = userJoinData.hero_skin,
-                weaponId = userJoinData.weapon,
+                characterId = localPlayerData.hero,
+                characterSkinId = localPlayerData.hero_skin,
+                weaponId = localPlayerData.weapon,
                 isWin = true,
                 position = 1
             };
@@ -657,9 +657,9 @@ namespace ArenaMode.SolePvpGameplay
                     "EndGameWindow",              
                     new EndGameWindowProperties
                     {
-                        characterId = userJoinData.hero,
-                        characterSkinId = userJoinData.hero_skin,
-                        weaponId = userJoinData.weapon,
+                        characterId = localPlayerData.hero,
+                        characterSkinId = localPlayerData.hero_skin,
+                        weaponId = localPlayerData.weapon,
                         isWin = true,
                         position = 1
                     }
@@ -672,8 +672,8 @@ namespace ArenaMode.SolePvpGameplay
             if (IsServer)
             {
                 scoreData.AddPlayerPosition(userId);
-                var remainAlivePeto = GetRemainAlivePetos().ToList();
-                ObserverRpcPlayerHeroLose(userId, remainAlivePeto.Count());
+                var remainAlivePetos = GetRemainAlivePetos().ToList();
+                ObserverRpcPlayerHeroLose(userId, remainAlivePetos.Count());
             }
         }
         
@@ -692,25 +692,25 @@ namespace ArenaMode.SolePvpGameplay
                 return;
             }
             
-            MatchPlayerData userJoinData = null;
+            MatchPlayerData localPlayerData = null;
             foreach (var playerData in gameData.players)
             {
                 if (playerData.user_id == userId)
                 {
-                    userJoinData = playerData;
+                    localPlayerData = playerData;
                 }
             }
 
-            if (userJoinData == null)
+            if (localPlayerData == null)
             {
                 return;
             }
             
             ArenaEndGameWindowData properties = new ArenaEndGameWindowData
             {
-                characterId = userJoinData.hero,
-                characterSkinId = userJoinData.hero_skin,
-                weaponId = userJoinData.weapon,
+                characterId = localPlayerData.hero,
+                characterSkinId = localPlayerData.hero_skin,
+                weaponId = localPlayerData.weapon,
                 isWin = false,
                 position = (remainAlivePeto + 1)
             };
@@ -725,9 +725,9 @@ namespace ArenaMode.SolePvpGameplay
                     "EndGameWindow",              
                     new EndGameWindowProperties
                     {
-                        characterId = userJoinData.hero,
-                        characterSkinId = userJoinData.hero_skin,
-                        weaponId = userJoinData.weapon,
+                        characterId = localPlayerData.hero,
+                        characterSkinId = localPlayerData.hero_skin,
+                        weaponId = localPlayerData.weapon,
                         isWin = false,
                         position = (remainAlivePeto + 1)
                     }
@@ -790,22 +790,22 @@ namespace ArenaMode.SolePvpGameplay
             }
             
             //Change other entities hp bar to be enemy's 
-            var attackableEntities = FindObjectsOfType<ArenaEntity>();
-            if (attackableEntities != null)
+            var entities = FindObjectsOfType<ArenaEntity>();
+            if (entities != null)
             {
-                foreach (var attackableEntity in attackableEntities)
+                foreach (var entity in entities)
                 {
-                    if (attackableEntity is IArenaAttackableEntity)
+                    if (entity is IArenaAttackableEntity)
                     {
-                        if (attackableEntity.TryGetComponent<CharacterHpBarHandler>(out var entityHpBarHandler))
+                        if (entity.TryGetComponent<CharacterHpBarHandler>(out var entityHpBarHandler))
                         {
-                            entityHpBarHandler.SetColor(attackableEntity != localHero);
+                            entityHpBarHandler.SetColor(entity != localHero);
                         }
 
-                        if (attackableEntity.TryGetComponent<ArenaCharacter>(out var character))
+                        if (entity.TryGetComponent<ArenaCharacter>(out var character))
                         {
-                            var arenaEntity = attackableEntity as IArenaAttackableEntity;
-                            var isDead = await arenaEntity.IsDeadAsync();
+                            var attackableEntity = entity as IArenaAttackableEntity;
+                            var isDead = await attackableEntity.IsDeadAsync();
                             character.ActiveHeadUI(!isDead);
                         }
                     }
@@ -876,8 +876,8 @@ namespace ArenaMode.SolePvpGameplay
             {
                 case GameState.WaitForPlayer:
                     var readyCount = readiedPlayers.Count;
-                    var connectedPeto = gameData.players.Where(usr => !usr.bot).Count();
-                    if (readyCount == connectedPeto)
+                    var expectedConnectCount = gameData.players.Where(usr => !usr.bot).Count();
+                    if (readyCount == expectedConnectCount)
                     {
                         ChangeState(GameState.BeginPlay);
                     }
@@ -923,8 +923,8 @@ namespace ArenaMode.SolePvpGameplay
         protected virtual void SyncGameState(FishNet.Connection.NetworkConnection owner)
         {
             var timeSeconds = TimeUtil.ToTimestampSeconds(DateTime.UtcNow);
-            var remainPeto = GetRemainAlivePetos();
-            var data = new GameControllerSyncData((int)currentState, currentStartCountdown, timeSeconds, remainPeto.Count(), currentGameDuration, scoreData.playerPositions);
+            var remainAlivePetos = GetRemainAlivePetos();
+            var data = new GameControllerSyncData((int)currentState, currentStartCountdown, timeSeconds, remainAlivePetos.Count(), currentGameDuration, scoreData.playerPositions);
             TargetRpcSyncGameState(owner, data);
         }
         

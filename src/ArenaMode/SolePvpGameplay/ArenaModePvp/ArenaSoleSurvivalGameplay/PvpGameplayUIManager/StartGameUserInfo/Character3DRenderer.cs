@@ -62,17 +62,17 @@ namespace ArenaMode.SolePvpGameplay
                 animatorCode += equipmentData.OverrideAnimationSuffix;
             }
 
-            var animator = await ResourceLoader.LoadAnimator(animatorCode);
+            var animatorController = await ResourceLoader.LoadAnimator(animatorCode);
             currentCharacter.TryGetComponent<Animator>(out var characterAnimator);
 
-            if (animator != null && characterAnimator == null)
+            if (animatorController != null && characterAnimator == null)
             {
                 characterAnimator = currentCharacter.AddComponent<Animator>();
             }
 
             if (characterAnimator != null)
             {
-                characterAnimator.runtimeAnimatorController = animator;
+                characterAnimator.runtimeAnimatorController = animatorController;
             }
 
             //Weapon

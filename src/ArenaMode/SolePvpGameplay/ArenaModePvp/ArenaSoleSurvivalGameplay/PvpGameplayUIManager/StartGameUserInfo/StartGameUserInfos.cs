@@ -40,9 +40,9 @@ namespace ArenaMode.SolePvpGameplay
             }
         }
 
-        private void ApplyMatchUserInfo(int ownerPlayerId, List<MatchPlayerData> userJoinData)
+        private void ApplyMatchUserInfo(int ownerPlayerId, List<MatchPlayerData> players)
         {
-            var matchData = userJoinData.Select(info =>
+            var matchData = players.Select(info =>
             {
                 var characterData = AContentProvider.Instance.GetCharacterData(info.hero);
                 return new MatchUserData
