@@ -38,28 +38,28 @@ namespace ArenaMode
             }
         }
 
-        private async Task<AudioClip> LoadClip(string path, AssetReference referenceConfig)
+        private async Task<AudioClip> LoadClip(string path, AssetReference assetReference)
         {
             if (cached.ContainsKey(path))
                 return cached[path];
 
-            if (referenceConfig == null)
+            if (assetReference == null)
             {
                 Debug.LogError($"There is no reference for <{path}> registered in config");
                 return null;
             }
 
-            if (referenceConfig.Asset != null)
-                return referenceConfig.Asset as AudioClip;
+            if (assetReference.Asset != null)
+                return assetReference.Asset as AudioClip;
 
-            if (beingLoadReferences.Contains(referenceConfig))
+            if (beingLoadReferences.Contains(assetReference))
             {
-                await UniTask.WaitUntil(() => referenceConfig.IsDone);
-                return referenceConfig.Asset as AudioClip;
+                await UniTask.WaitUntil(() => assetReference.IsDone);
+                return assetReference.Asset as AudioClip;
             }
 
-            beingLoadReferences.Add(referenceConfig);
-            var result = await referenceConfig.LoadAssetAsync<AudioClip>();
+            beingLoadReferences.Add(assetReference);
+            var result = await assetReference.LoadAssetAsync<AudioClip>();
             cached.Add(path, result);
             return result;
         }

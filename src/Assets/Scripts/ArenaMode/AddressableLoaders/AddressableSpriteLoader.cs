@@ -38,28 +38,28 @@ namespace ArenaMode
             }
         }
 
-        private async Task<Sprite> LoadSprite(string path, AssetReference referenceConfig)
+        private async Task<Sprite> LoadSprite(string path, AssetReference assetReference)
         {
             if (cached.ContainsKey(path))
                 return cached[path];
 
-            if (referenceConfig == null)
+            if (assetReference == null)
             {
                 Debug.LogError($"There is no reference for <{path}>");
                 return null;
             }
 
-            if(referenceConfig.Asset != null)
-                return referenceConfig.Asset as Sprite;
+            if(assetReference.Asset != null)
+                return assetReference.Asset as Sprite;
             
-            if (beingLoadReferences.Contains(referenceConfig))
+            if (beingLoadReferences.Contains(assetReference))
             {
-                await UniTask.WaitUntil(() => referenceConfig.IsDone);
-                return referenceConfig.Asset as Sprite;
+                await UniTask.WaitUntil(() => assetReference.IsDone);
+                return assetReference.Asset as Sprite;
             }
                 
-            beingLoadReferences.Add(referenceConfig);
-            var result = await referenceConfig.LoadAssetAsync<Sprite>();
+            beingLoadReferences.Add(assetReference);
+            var result = await assetReference.LoadAssetAsync<Sprite>();
             cached.Add(path, result);
             return result;
         }

@@ -14,10 +14,10 @@ namespace ArenaMode.CoreGameplay
             return Resources.Load<GameObject>(path);
         }
         
-        public IArenaVfxHandler CreateVfxHandle(string vfxHandler, bool useNetwork, Vector3 position, Quaternion rotation)
+        public IArenaVfxHandler CreateVfxHandle(string vfxController, bool useNetwork, Vector3 position, Quaternion rotation)
         {
             string newVfxController =
-                string.IsNullOrEmpty(vfxHandler) ? "DefaultVfxHandler" : vfxHandler;
+                string.IsNullOrEmpty(vfxController) ? "DefaultVfxHandler" : vfxController;
             
             newVfxController += useNetwork ? "" : "_Local";
             
